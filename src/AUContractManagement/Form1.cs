@@ -81,7 +81,7 @@ namespace BelneLia.AUContractManagement
 		private const string TVTAG_FORECASTS	= "Forecasts";		
 
 		//declare the database connection, tariff interface and forecast interface objects		
-        private System.Data.SqlClient.SqlConnection m_oTariffConnection;
+        private Mono.Data.Sqlite.SqliteConnection m_oTariffConnection;
         private BelneLia.AUCMManager.Regimes.TariffData td;
         private BelneLia.AUCMManager.Regimes.TariffData oOriginal_Tariff_Data;
         private BelneLia.AUCMManager.Forecast.ForecastData fd;
@@ -1894,7 +1894,7 @@ namespace BelneLia.AUContractManagement
 			// make the necessary database connections
 			try
             {
-                m_oTariffConnection = new System.Data.SqlClient.SqlConnection(ConnectionString(PRODUCTVERSION, "TariffProvider", "TariffData"));
+                m_oTariffConnection = new Mono.Data.Sqlite.SqliteConnection(ConnectionString(PRODUCTVERSION, "TariffProvider", "TariffData"));
 				// create an instance of the tariff interface
                 this.oRGFuncs = new RegimeFunctions(m_oTariffConnection, PRODUCTVERSION);
 				// connect to the Tariff interface and populate the data
@@ -2552,9 +2552,8 @@ namespace BelneLia.AUContractManagement
                         invalidRow.Delete();
                     }
                     // TreeNodeCollection.Remove on the root collection does nothing for a nested
-                    // node. This handler depends on that call to take the regime node out of the
-                    // tree.
-                    this.treeView1.Nodes.Remove(this.treeView1.SelectedNode);
+                    // node, so the node takes itself out of its parent's collection.
+                    this.treeView1.SelectedNode.Remove();
                     sbStatusBar.Panels[0].Text = "The regime '" + sRegimeName + "' was deleted succesfully";
                     WriteToLog("The regime '" + sRegimeName + "' was deleted succesfully", ATCMException.ATEseverity.DEBUGGING);
                 }

@@ -6,8 +6,8 @@
 namespace BelneLia.ucForecastView
 {
     /// <summary>
-    /// Message args come from the AUContractManagement namespace, not the AUCMManager one used by
-    /// the optimiser view's handler.
+    /// Message args come from the AUCMManager namespace, the same ones the optimiser view's
+    /// handler uses.
     /// </summary>
-    public delegate void MessageHandler(object Sender, BelneLia.AUContractManagement.MessageEventArgs e);
+    public delegate void MessageHandler(object Sender, BelneLia.AUCMManager.MessageEventArgs e);
 }
