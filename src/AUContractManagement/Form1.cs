@@ -1166,8 +1166,8 @@ namespace BelneLia.AUContractManagement
                     this.dataGrid1.BringToFront();
                     break;
                 case eNodeTypes.Regime:
-                    // show the ucTierRegimes control
-                    if (e.Node.Parent.ImageIndex == TVIMG_TIER_NRM)
+                    // show the ucTierRegimes control; the "Regime Pricing" root has no parent
+                    if (e.Node.Parent != null && e.Node.Parent.ImageIndex == TVIMG_TIER_NRM)
                     {
                         ucTierRegimes1.TierNode = e.Node.Parent;
                         ucTierRegimes1.TierID = e.Node.Parent.Text;

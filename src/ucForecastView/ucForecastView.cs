@@ -480,6 +480,8 @@ namespace BelneLia.ucForecastView
 			this.dgPeriodValues.Name = "dgPeriodValues";
 			this.dgPeriodValues.Size = new System.Drawing.Size(292, 232);
 			this.dgPeriodValues.TabIndex = 21;
+			this.dgPeriodValues.MouseDown += new System.Windows.Forms.MouseEventHandler(this.dgPeriodValues_MouseDown);
+			this.dgPeriodValues.KeyDown += new System.Windows.Forms.KeyEventHandler(this.dgPeriodValues_KeyDown);
 			// 
 			// vSplit1
 			// 

@@ -2,6 +2,9 @@ using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
+using System.Data;
+using System.Globalization;
+using BelneLia.AUCMManager.Regimes;
 
 namespace BelneLia.AUContractManagement
 {
@@ -9,7 +12,7 @@ namespace BelneLia.AUContractManagement
 	/// Editor for a regime's timing. The four pattern panels occupy the same area of the recurrence
 	/// group, so the panel at the front of the z-order is the one the user sees.
 	/// </summary>
-	public class ucRegimeDefNEW : System.Windows.Forms.UserControl
+	public class ucRegimeDefinition : System.Windows.Forms.UserControl
 	{
 		private System.Windows.Forms.Label labelStartTime;
 		private System.Windows.Forms.Label labelEndTime;
@@ -74,18 +77,28 @@ namespace BelneLia.AUContractManagement
 		private System.Windows.Forms.DateTimePicker dateTimePicker2;
 		private System.Windows.Forms.Button buttonApply;
 		private System.Windows.Forms.Button buttonCancel;
+		private TariffData.tblRegimesRow m_DisplayRegime = null;
+		private TariffData m_TariffData = null;
+		private TreeNode m_MyNode = null;
+		/// <summary>
+		/// The pickers need a year; regimes have none. A leap year keeps 29 February showable.
+		/// </summary>
+		private const int DISPLAY_YEAR = 2004;
+		private const string TIME_FORMAT = "HH:mm:ss";
+		private const string ALLDAY_START = "00:00:00";
+		private const string ALLDAY_END = "23:59:59";
 	
 		/// <summary> 
 		/// Required designer variable.
 		/// </summary>
 		private System.ComponentModel.Container components = null;
 
-		public ucRegimeDefNEW()
+		public ucRegimeDefinition()
 		{
 			// This call is required by the Windows.Forms Designer.
 			InitializeComponent();
 			// This must come after InitializeComponent, which creates every control it touches.
-			initialiseDisplay();
+			InitialiseDisplay();
 		}
 
 		/// <summary> 
@@ -730,6 +743,7 @@ namespace BelneLia.AUContractManagement
 			this.buttonApply.Name = "buttonApply";
 			this.buttonApply.TabIndex = 18;
 			this.buttonApply.Text = "Apply";
+			this.buttonApply.Click += new System.EventHandler(this.buttonApply_Click);
 			// 
 			// buttonCancel
 			// 
@@ -737,8 +751,9 @@ namespace BelneLia.AUContractManagement
 			this.buttonCancel.Name = "buttonCancel";
 			this.buttonCancel.TabIndex = 19;
 			this.buttonCancel.Text = "Cancel";
+			this.buttonCancel.Click += new System.EventHandler(this.buttonCancel_Click);
 			// 
-			// ucRegimeDefNEW
+			// ucRegimeDefinition
 			// 
 			this.Controls.Add(this.buttonCancel);
 			this.Controls.Add(this.buttonApply);
@@ -756,7 +771,7 @@ namespace BelneLia.AUContractManagement
 			this.Controls.Add(this.dtpStartDate);
 			this.Controls.Add(this.labelEndTime);
 			this.Controls.Add(this.labelStartTime);
-			this.Name = "ucRegimeDefNEW";
+			this.Name = "ucRegimeDefinition";
 			this.Size = new System.Drawing.Size(480, 456);
 			this.groupBoxRecurrencePattern.ResumeLayout(false);
 			this.panelMonthly.ResumeLayout(false);
@@ -802,7 +817,51 @@ namespace BelneLia.AUContractManagement
 			}
 		}
 
-		public void initialiseDisplay()
+		/// <summary>
+		/// The regime shown and edited; null shows empty fields and Apply does nothing. Takes
+		/// effect on the next InitialiseDisplay.
+		/// </summary>
+		public TariffData.tblRegimesRow DisplayRegime
+		{
+			set
+			{
+				m_DisplayRegime = value;
+			}
+			get
+			{
+				return m_DisplayRegime;
+			}
+		}
+		/// <summary>
+		/// The data set DisplayRegime belongs to; Apply looks for name clashes in its regimes.
+		/// </summary>
+		public TariffData TariffData
+		{
+			set
+			{
+				m_TariffData = value;
+			}
+			get
+			{
+				return m_TariffData;
+			}
+		}
+		/// <summary>
+		/// The tree node of DisplayRegime; Apply sets its text to a new regime name. May be null.
+		/// </summary>
+		public TreeNode MyNode
+		{
+			set
+			{
+				m_MyNode = value;
+			}
+			get
+			{
+				return m_MyNode;
+			}
+		}
+
+		public void InitialiseDisplay()
 		{
 			checkBoxRecurrs.Checked = false;
 			// The checkbox is already unchecked after construction, so setting it to false raises
@@ -812,6 +871,115 @@ namespace BelneLia.AUContractManagement
 			// Controls added earlier sit higher in the z-order, so without this the monthly panel
 			// would show first.
 			radioButtonDaily.Checked = true;
+			DisplayRegimeRow();
+		}
+
+		/// <summary>
+		/// Copies DisplayRegime into the fields; the recurrence groups are not stored in the row and
+		/// are left alone.
+		/// </summary>
+		private void DisplayRegimeRow()
+		{
+			if (m_DisplayRegime == null)
+			{
+				txtRegimeName.Text = "";
+				txtDescription.Text = "";
+				checkBoxAllDay.Checked = false;
+				return;
+			}
+			txtRegimeName.Text = m_DisplayRegime.RegimeID;
+			txtDescription.Text = m_DisplayRegime.Description;
+			dtpStartDate.Value = ToDate(m_DisplayRegime.StartMonth, m_DisplayRegime.StartDay);
+			dtpEndDate.Value = ToDate(m_DisplayRegime.EndMonth, m_DisplayRegime.EndDay);
+			dtpStartTime.Value = ToTime(m_DisplayRegime.StartTime);
+			dtpEndTime.Value = ToTime(m_DisplayRegime.EndTime);
+			// The whole day is stored as these two times, so they are shown as "All day".
+			checkBoxAllDay.Checked = m_DisplayRegime.StartTime == ALLDAY_START && m_DisplayRegime.EndTime == ALLDAY_END;
+		}
+
+		/// <summary>
+		/// The date in DISPLAY_YEAR of a month abbreviation ("Jan".."Dec") and day; an unknown
+		/// month reads as January and a day past the month's end as its last day.
+		/// </summary>
+		private static DateTime ToDate(string month, int day)
+		{
+			int iMonth = Array.IndexOf(CultureInfo.InvariantCulture.DateTimeFormat.AbbreviatedMonthNames, month) + 1;
+			if (iMonth < 1)
+				iMonth = 1;
+			day = Math.Max(1, Math.Min(day, DateTime.DaysInMonth(DISPLAY_YEAR, iMonth)));
+			return new DateTime(DISPLAY_YEAR, iMonth, day);
+		}
+
+		/// <summary>
+		/// A "HH:mm:ss" time on a fixed date; one that does not parse reads as midnight.
+		/// </summary>
+		private static DateTime ToTime(string time)
+		{
+			DateTime result;
+			if (!DateTime.TryParseExact(time, TIME_FORMAT, CultureInfo.InvariantCulture, DateTimeStyles.None, out result))
+				result = DateTime.MinValue;
+			return new DateTime(DISPLAY_YEAR, 1, 1).Add(result.TimeOfDay);
+		}
+
+		/// <summary>
+		/// Writes the fields back to DisplayRegime. A new name is refused if another regime has it
+		/// (the key ignores case, as the table does); otherwise the regime's tier prices, whose IDs
+		/// are "tierID.regimeID", are renamed with it.
+		/// </summary>
+		private void buttonApply_Click(object sender, System.EventArgs e)
+		{
+			if (m_DisplayRegime == null)
+				return;
+			string sNewName = txtRegimeName.Text.Trim();
+			bool bRenamed = sNewName != m_DisplayRegime.RegimeID;
+			if (bRenamed)
+			{
+				if (sNewName.Length == 0)
+				{
+					MessageBox.Show("A regime needs a name.", "Regime not changed");
+					return;
+				}
+				TariffData.tblRegimesRow other = m_TariffData.tblRegimes.FindByRegimeID(sNewName);
+				if (other != null && other != m_DisplayRegime)
+				{
+					MessageBox.Show("A regime named '" + sNewName + "' already exists.", "Regime not changed");
+					return;
+				}
+				// The prices are found through the links before the regime's key changes; the
+				// relations then carry both new keys on to the link rows.
+				DataRow[] links = m_DisplayRegime.GetChildRows("tblRegimestblTierPriceRegime");
+				TariffData.tblTierPricesRow[] prices = new TariffData.tblTierPricesRow[links.Length];
+				for (int i = 0; i < links.Length; i++)
+					prices[i] = (TariffData.tblTierPricesRow)links[i].GetParentRow("tblTierPricestblTierPriceRegime");
+				m_DisplayRegime.RegimeID = sNewName;
+				foreach (TariffData.tblTierPricesRow price in prices)
+				{
+					if (price != null)
+						price.ID = price.TierID + "." + sNewName;
+				}
+			}
+			m_DisplayRegime.Description = txtDescription.Text;
+			m_DisplayRegime.StartMonth = dtpStartDate.Value.ToString("MMM", CultureInfo.InvariantCulture);
+			m_DisplayRegime.StartDay = dtpStartDate.Value.Day;
+			m_DisplayRegime.EndMonth = dtpEndDate.Value.ToString("MMM", CultureInfo.InvariantCulture);
+			m_DisplayRegime.EndDay = dtpEndDate.Value.Day;
+			if (checkBoxAllDay.Checked)
+			{
+				m_DisplayRegime.StartTime = ALLDAY_START;
+				m_DisplayRegime.EndTime = ALLDAY_END;
+			}
+			else
+			{
+				m_DisplayRegime.StartTime = dtpStartTime.Value.ToString(TIME_FORMAT, CultureInfo.InvariantCulture);
+				m_DisplayRegime.EndTime = dtpEndTime.Value.ToString(TIME_FORMAT, CultureInfo.InvariantCulture);
+			}
+			if (bRenamed && m_MyNode != null)
+				m_MyNode.Text = sNewName;
+		}
+
+		private void buttonCancel_Click(object sender, System.EventArgs e)
+		{
+			InitialiseDisplay();
 		}
 
 		/// <summary>
