@@ -7,7 +7,7 @@ dotnet build tests/AUContractManagement.Tests
 runner="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 home=$(mktemp -d)
 set +e
-HOME=$home xvfb-run -a mono "$runner" tests/AUContractManagement.Tests/bin/Debug/net48/AUContractManagement.Tests.dll | tee "$home/summary.txt"
+HOME=$home MONO_IOMAP=all xvfb-run -a mono "$runner" tests/AUContractManagement.Tests/bin/Debug/net48/AUContractManagement.Tests.dll | tee "$home/summary.txt"
 rc=${PIPESTATUS[0]}
 set -e
 # the plain closing line: "N passed, N failed"

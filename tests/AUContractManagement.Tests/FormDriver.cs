@@ -1,0 +1,93 @@
+using System;
+using System.Reflection;
+using System.Windows.Forms;
+
+namespace BelneLia.AUContractManagement.Tests
+{
+	/// <summary>
+	/// Drives the program's windows as a user would: reads their controls, clicks their buttons
+	/// and menu items, and answers the modal dialogs they open.
+	/// </summary>
+	internal static class FormDriver
+	{
+		private const BindingFlags Members = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
+
+		public static T Get<T>(object owner, string field)
+		{
+			return (T)owner.GetType().GetField(field, Members).GetValue(owner);
+		}
+
+		public static void Click(object owner, string field)
+		{
+			object control = Get<object>(owner, field);
+			if (control is MenuItem)
+				((MenuItem)control).PerformClick();
+			else
+				((Button)control).PerformClick();
+		}
+
+		/// <summary>
+		/// The node at the path of texts from a root of the tree.
+		/// </summary>
+		public static TreeNode Node(Form1 form, params string[] path)
+		{
+			TreeNodeCollection nodes = Get<TreeView>(form, "treeView1").Nodes;
+			TreeNode node = null;
+			foreach (string text in path)
+			{
+				node = null;
+				foreach (TreeNode child in nodes)
+				{
+					if (child.Text == text)
+						node = child;
+				}
+				if (node == null)
+					return null;
+				nodes = node.Nodes;
+			}
+			return node;
+		}
+
+		public static void Select(Form1 form, params string[] path)
+		{
+			Get<TreeView>(form, "treeView1").SelectedNode = Node(form, path);
+		}
+
+		/// <summary>
+		/// When the next modal dialog opens, lets fill set its fields, then clicks its button with
+		/// the given text.
+		/// </summary>
+		public static void Answer(string button, Action<Form> fill = null)
+		{
+			Timer timer = new Timer();
+			timer.Interval = 50;
+			timer.Tick += delegate
+			{
+				foreach (Form dialog in Application.OpenForms)
+				{
+					if (!dialog.Modal)
+						continue;
+					timer.Stop();
+					if (fill != null)
+						fill(dialog);
+					FindButton(dialog, button).PerformClick();
+					return;
+				}
+			};
+			timer.Start();
+		}
+
+		private static Button FindButton(Control parent, string text)
+		{
+			foreach (Control control in parent.Controls)
+			{
+				if (control is Button && control.Text.Replace("&", "") == text)
+					return (Button)control;
+				Button inner = FindButton(control, text);
+				if (inner != null)
+					return inner;
+			}
+			return null;
+		}
+	}
+}
