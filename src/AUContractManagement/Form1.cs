@@ -2428,7 +2428,9 @@ namespace BelneLia.AUContractManagement
             {
                 Process p = new Process();
                 p.StartInfo.FileName = "notepad.exe";
-                p.StartInfo.Arguments = m_sLogFileLocation;
+                // Quoted, so that the backslash before the file name stays when Mono splits the
+                // arguments.
+                p.StartInfo.Arguments = "\"" + m_sLogFileLocation + "\"";
                 p.Start();
             }
         }

@@ -87,5 +87,146 @@ namespace BelneLia.AUContractManagement.Tests
 			Select(form, "Regime Pricing", "Defined Dates");
 			Assert.Equal("tblRegimes", ((System.Data.DataTable)Get<DataGrid>(form, "dataGrid1").DataSource).TableName);
 		}
+
+		/// <summary>
+		/// Ticks C1 in the optimiser contracts view and presses Update.
+		/// </summary>
+		private static void UpdateC1FromOptimiser(Form1 form)
+		{
+			Select(form, "Contract Forecasting", "Optimiser Contracts");
+			BelneLia.ucOptimiserContractsView.ucOptimiserContractsView view = Get<BelneLia.ucOptimiserContractsView.ucOptimiserContractsView>(form, "ucOptimiserContractsView1");
+			CheckedListBox contracts = Get<CheckedListBox>(view, "clbOptimserContracts");
+			contracts.SetItemChecked(contracts.Items.IndexOf("C1"), true);
+			Click(view, "btnUpdate");
+		}
+
+		[Fact]
+		public void OptimiserUpdateMakesATickedContractAForecast()
+		{
+			Form1 form = Start();
+			Select(form, "Contract Forecasting", "Optimiser Contracts");
+			BelneLia.ucOptimiserContractsView.ucOptimiserContractsView view = Get<BelneLia.ucOptimiserContractsView.ucOptimiserContractsView>(form, "ucOptimiserContractsView1");
+			Assert.Equal(new object[] { "C1", "C2" }, new System.Collections.ArrayList(Get<CheckedListBox>(view, "clbOptimserContracts").Items).ToArray());
+			Assert.Equal(3, Get<ComboBox>(view, "cmbEndPeriod").Items.Count);
+			UpdateC1FromOptimiser(form);
+			Assert.NotNull(Node(form, "Contract Forecasting", "Forecasts", "C1", "C1"));
+			Assert.Null(Node(form, "Contract Forecasting", "Optimiser Contracts", "C1"));
+			Assert.True(Get<MenuItem>(form, "mnuSave").Enabled);
+			Assert.Equal(3, Get<ForecastData>(form, "fd").ForecastValues.Rows.Count);
+		}
+
+		[Fact]
+		public void ForecastsNodeSummarisesTheForecasts()
+		{
+			Form1 form = Start();
+			UpdateC1FromOptimiser(form);
+			Select(form, "Contract Forecasting", "Forecasts");
+			System.Data.DataView summary = (System.Data.DataView)Get<DataGrid>(Get<ucForecastSummary>(form, "ucForecastSummary1"), "dgForecasts").DataSource;
+			Assert.Equal(1, summary.Count);
+			Assert.Equal(6.0, summary[0]["Sum"]);
+		}
+
+		[Fact]
+		public void ForecastViewEditsAppliesAndDeletesPeriodValues()
+		{
+			Form1 form = Start();
+			UpdateC1FromOptimiser(form);
+			Select(form, "Contract Forecasting", "Forecasts", "C1");
+			BelneLia.ucForecastView.ucForecastView view = Get<BelneLia.ucForecastView.ucForecastView>(form, "ucForecastView1");
+			System.Data.DataTable periods = Get<System.Data.DataTable>(view, "m_ForecastTable");
+			Assert.Equal(3, periods.Rows.Count);
+			periods.Select("PeriodNumber = 2")[0]["Forecast"] = 7.5;
+			Click(view, "btnApply");
+			ForecastData fd = Get<ForecastData>(form, "fd");
+			Assert.Equal(7.5, (double)fd.ForecastValues.Select("PeriodNumber = 2")[0]["Value"]);
+
+			DataGrid grid = Get<DataGrid>(view, "dgPeriodValues");
+			grid.Select(2);
+			Answer("Yes");
+			typeof(Control).GetMethod("OnKeyDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(grid, new object[] { new KeyEventArgs(Keys.Delete) });
+			Assert.Equal(2, periods.Rows.Count);
+		}
+
+		[Fact]
+		public void FileMenuSavesClearsLoadsAndAsksOnExit()
+		{
+			Form1 form = Start();
+			UpdateC1FromOptimiser(form);
+			Click(form, "mnuSave");
+			Assert.Contains("use Save as", Get<StatusBar>(form, "sbStatusBar").Panels[0].Text);
+			string file = Path.Combine(m_Host.Folder, "Other.xml");
+			Answer("Save", FileName(file, delegate { Answer("Yes"); }));
+			Click(form, "mnuSaveas");
+			Assert.True(File.Exists(file));
+			Assert.False(Get<MenuItem>(form, "mnuSave").Enabled);
+			Assert.Equal(file, Microsoft.Win32.Registry.CurrentUser.OpenSubKey(ProductAttributes.sRegistrySettingLocation + ProductAttributes.sProductVersion + "\\Databases").GetValue("ForecastFile"));
+
+			Answer("Yes");
+			Click(form, "mnuClearData");
+			Assert.Empty(Node(form, "Contract Forecasting", "Forecasts").Nodes);
+			Assert.True(Get<MenuItem>(form, "mnuSave").Enabled);
+
+			Answer("Open", FileName(file, delegate { Answer("No"); }));
+			Click(form, "mnuLdForecast");
+			Assert.NotNull(Node(form, "Contract Forecasting", "Forecasts", "C1", "C1"));
+
+			Answer("Yes");
+			Click(form, "mnuClearData");
+			Answer("No");
+			Click(form, "mnuExit");
+			Assert.True(form.IsDisposed);
+			Assert.NotNull(new ForecastFunctions().Connect().Forecast.FindByID("1"));
+		}
+
+		[Fact]
+		public void DeleteForecastPutsItsContractBackAmongTheOptimiserContracts()
+		{
+			Form1 form = Start();
+			UpdateC1FromOptimiser(form);
+			Select(form, "Contract Forecasting", "Forecasts", "C1");
+			Answer("Yes");
+			Click(form, "mnuDeleteForecast");
+			Assert.Null(Node(form, "Contract Forecasting", "Forecasts", "C1"));
+			Assert.NotNull(Node(form, "Contract Forecasting", "Optimiser Contracts", "C1"));
+			Assert.Empty(Get<ForecastData>(form, "fd").Contract.Select());
+		}
+
+		[Fact]
+		public void ToolsSetFormatsOptionsAndCalculateForecasts()
+		{
+			Form1 form = Start();
+			UpdateC1FromOptimiser(form);
+			Answer("OK", delegate(Form dialog) { ((FormFormatting)dialog).NumberFormat = "n1"; });
+			Click(form, "menuFormatting");
+			Select(form, "Regime Pricing", "Optimiser Contracts", "C2");
+			Assert.Equal("10.0", Get<TextBox>(Get<ucContractsView>(form, "ucContractsView1"), "txtUsedToDate").Text);
+
+			Answer("Open", FileName(m_Host.InterfaceFile));
+			Click(form, "menuCalculateForecasts");
+			Assert.Equal(8.5, Get<TariffData>(form, "td").tblContracts.FindByUtilityRef("C1").Forecast);
+			Assert.Equal("11.0", Get<TextBox>(Get<ucContractsView>(form, "ucContractsView1"), "txtForecast").Text);
+
+			string copy = Path.Combine(m_Host.Folder, "Copy.mdb");
+			File.Copy(m_Host.InterfaceFile, copy);
+			TestHost.Scalar(copy, "DELETE FROM OptimiserContracts WHERE UtilityRef = 'X9'");
+			Answer("OK", delegate(Form dialog) { Get<TextBox>(dialog, "txtInterface").Text = copy; });
+			Click(form, "menuItem3");
+			Assert.Null(Node(form, "Contract Forecasting", "Optimiser Contracts", "X9"));
+		}
+
+		[Fact]
+		public void LogPanelOpensTheLogInNotepad()
+		{
+			Form1 form = Start();
+			File.WriteAllText(Path.Combine(m_Host.Folder, "notepad.exe"), "#!/bin/sh\nprintf '%s' \"$*\" > \"$(dirname \"$0\")/opened.txt\"\n");
+			System.Diagnostics.Process.Start("chmod", "+x " + Path.Combine(m_Host.Folder, "notepad.exe")).WaitForExit();
+			System.Environment.SetEnvironmentVariable("PATH", m_Host.Folder + ":" + System.Environment.GetEnvironmentVariable("PATH"));
+			StatusBar bar = Get<StatusBar>(form, "sbStatusBar");
+			typeof(StatusBar).GetMethod("OnPanelClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(bar, new object[] { new StatusBarPanelClickEventArgs(bar.Panels[1], MouseButtons.Left, 1, 0, 0) });
+			string opened = Path.Combine(m_Host.Folder, "opened.txt");
+			for (int i = 0; i < 100 && !File.Exists(opened); i++)
+				System.Threading.Thread.Sleep(100);
+			Assert.Equal(Get<string>(form, "m_sLogFileLocation"), File.ReadAllText(opened));
+		}
 	}
 }

@@ -54,8 +54,13 @@ namespace BelneLia.AUContractManagement.Tests
 		}
 
 		/// <summary>
-		/// When the next modal dialog opens, lets fill set its fields, then clicks its button with
-		/// the given text.
+		/// The dialogs answered so far; a dialog still closing is not answered twice.
+		/// </summary>
+		private static readonly System.Collections.ArrayList s_Answered = new System.Collections.ArrayList();
+
+		/// <summary>
+		/// When the next modal dialog opens, lets fill set its fields (or queue the answer to a
+		/// dialog that follows), then clicks its button with the given text.
 		/// </summary>
 		public static void Answer(string button, Action<Form> fill = null)
 		{
@@ -65,25 +70,43 @@ namespace BelneLia.AUContractManagement.Tests
 			{
 				foreach (Form dialog in Application.OpenForms)
 				{
-					if (!dialog.Modal)
+					if (!dialog.Modal || !dialog.Visible || s_Answered.Contains(dialog))
 						continue;
 					timer.Stop();
+					s_Answered.Add(dialog);
 					if (fill != null)
 						fill(dialog);
-					FindButton(dialog, button).PerformClick();
+					FindControl<Button>(dialog, delegate(Button b) { return b.Text.Replace("&", "") == button; }).PerformClick();
 					return;
 				}
 			};
 			timer.Start();
 		}
 
-		private static Button FindButton(Control parent, string text)
+		/// <summary>
+		/// Answers a file dialog with the path.
+		/// </summary>
+		public static Action<Form> FileName(string path, Action<Form> next = null)
+		{
+			return delegate(Form dialog)
+			{
+				// the file name box is the one combo box that can be typed in
+				FindControl<ComboBox>(dialog, delegate(ComboBox c) { return c.DropDownStyle == ComboBoxStyle.DropDown; }).Text = path;
+				if (next != null)
+					next(dialog);
+			};
+		}
+
+		/// <summary>
+		/// The first control of the type inside parent that matches.
+		/// </summary>
+		public static T FindControl<T>(Control parent, Predicate<T> match) where T : Control
 		{
 			foreach (Control control in parent.Controls)
 			{
-				if (control is Button && control.Text.Replace("&", "") == text)
-					return (Button)control;
-				Button inner = FindButton(control, text);
+				if (control is T && match((T)control))
+					return (T)control;
+				T inner = FindControl<T>(control, match);
 				if (inner != null)
 					return inner;
 			}
