@@ -950,6 +950,8 @@ namespace BelneLia.ucForecastView
 			}
 			m_PeriodSetID = CreatePeriodSet();
 			UpdateForecastValuePset();
+			// the grid takes the new periods' IDs, which unit changes and deletes look up
+			PopulateForecastTable(m_ForecastTable, m_ForecastID);
 		}
 
 		private void btnCancel_Click(object sender, EventArgs e) {

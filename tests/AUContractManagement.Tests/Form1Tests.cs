@@ -140,6 +140,25 @@ namespace BelneLia.AUContractManagement.Tests
 			ForecastData fd = Get<ForecastData>(form, "fd");
 			Assert.Equal(7.5, (double)fd.ForecastValues.Select("PeriodNumber = 2")[0]["Value"]);
 
+			ComboBox units = Get<ComboBox>(view, "cmbUnits");
+			units.SelectedIndex = units.Items.IndexOf("kg");
+			Assert.Equal(7500.0, (double)fd.ForecastValues.Select("PeriodNumber = 2")[0]["Value"]);
+			Assert.Equal("kg", Get<TariffData>(form, "td").tblContracts.FindByUtilityRef("C1").DisplayUnit);
+			Assert.Equal(2000.0, Get<TariffData>(form, "td").tblContracts.FindByUtilityRef("C1").UsedToDate);
+
+			Get<CheckBox>(view, "chkUpdateFromAU").Checked = true;
+			Assert.Contains("1", Get<BelneLia.AUCMManager.Forecast.ForecastFunctions>(form, "oFCFuncs").InterfaceDB.ForecastIDs.ToArray());
+			CheckedListBox contracts = Get<CheckedListBox>(view, "chklbSelectedContracts");
+			contracts.SetItemChecked(contracts.Items.IndexOf("C2"), true);
+			Assert.NotNull(Node(form, "Contract Forecasting", "Forecasts", "C1", "C2"));
+			Assert.Equal("1", fd.Contract.FindByUtilityRef("C2").ForecastID);
+
+			contracts.SelectedIndex = contracts.Items.IndexOf("C1");
+			CheckedListBox tiers = Get<CheckedListBox>(view, "chklbLimitingTiers");
+			tiers.SetItemChecked(tiers.Items.IndexOf("T1a"), true);
+			Assert.True(fd.LimitTiers.FindByTierID("T1a").Sum);
+			Assert.Equal(Form1.TVIMG_TIER_SUM_NRM, Node(form, "Contract Forecasting", "Forecasts", "C1", "C1", "T1a").ImageIndex);
+
 			DataGrid grid = Get<DataGrid>(view, "dgPeriodValues");
 			grid.Select(2);
 			Answer("Yes");
