@@ -1,5 +1,5 @@
 // Stand-in for Windows Notepad: shows the file it is given (all arguments joined with spaces,
-// since the caller passes a path containing spaces unquoted) in a read-only window.
+// so a path split at its spaces still reads whole) in a read-only window.
 using System;
 using System.Drawing;
 using System.IO;
