@@ -111,7 +111,7 @@ namespace BelneLia.AUContractManagement
 			this.buttonOK.Name = "buttonOK";
 			this.buttonOK.TabIndex = 2;
 			this.buttonOK.Text = "OK";
-			this.buttonOK.Click += new System.EventHandler(this.buttonOK_Click);
+			this.buttonOK.DialogResult = System.Windows.Forms.DialogResult.OK;
 			// 
 			// buttonCancel
 			// 
@@ -172,31 +172,6 @@ namespace BelneLia.AUContractManagement
 			{
 				return cmbNumberFormat.Text.Trim();
 			}
-		}
-		/// <summary>
-		/// A format that ToString rejects keeps the dialog open, so the views never get one.
-		/// </summary>
-		private void buttonOK_Click(object sender, System.EventArgs e)
-		{
-			try
-			{
-				DateTime.Now.ToString(DateTimeFormat);
-			}
-			catch (FormatException)
-			{
-				MessageBox.Show("'" + DateTimeFormat + "' is not a valid date/time format.", this.Text);
-				return;
-			}
-			try
-			{
-				(1234.5678).ToString(NumberFormat);
-			}
-			catch (FormatException)
-			{
-				MessageBox.Show("'" + NumberFormat + "' is not a valid number format.", this.Text);
-				return;
-			}
-			this.DialogResult = DialogResult.OK;
 		}
 	}
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.ComponentModel;
-using System.IO;
 using System.Windows.Forms;
 using Microsoft.Win32;
 
@@ -238,17 +237,11 @@ namespace BelneLia.AUContractManagement
 			return (value == null) ? "" : value.ToString();
 		}
 		/// <summary>
-		/// A log folder that does not exist keeps the dialog open, because the caller writes to
-		/// the new log at once.
+		/// Writes the changed locations to the registry.
 		/// </summary>
 		private void buttonOK_Click(object sender, System.EventArgs e)
 		{
 			string sLogFolder = txtLogFolder.Text.Trim();
-			if (sLogFolder != m_sLogFolder && !Directory.Exists(sLogFolder))
-			{
-				MessageBox.Show("The folder '" + sLogFolder + "' does not exist.", this.Text);
-				return;
-			}
 			if (sLogFolder != m_sLogFolder)
 			{
 				RegistryKey lkey = Registry.CurrentUser.CreateSubKey(CMANAGER_KEY);

@@ -1,5 +1,4 @@
 using System;
-using System.Data;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
@@ -395,8 +394,8 @@ namespace BelneLia.AUContractManagement
 			m_sContractID = m_oDisplayContract.UtilityRef;
 			txtUtilityRef.Text = m_oDisplayContract.UtilityRef;
 			txtDisplayUnit.Text = m_oDisplayContract.DisplayUnit;
-			m_dUsedToDate = ValueOf(m_oDisplayContract, "UsedToDate");
-			m_dForecast = ValueOf(m_oDisplayContract, "Forecast");
+			m_dUsedToDate = m_oDisplayContract.UsedToDate;
+			m_dForecast = m_oDisplayContract.Forecast;
 			txtUsedToDate.Text = m_dUsedToDate.ToString(m_NumberFormatString);
 			txtForecast.Text = m_dForecast.ToString(m_NumberFormatString);
 		}
@@ -412,17 +411,8 @@ namespace BelneLia.AUContractManagement
 			}
 			txtOrigUtilityRef.Text = m_oOriginalContract.UtilityRef;
 			txtOrigDisplayUnit.Text = m_oOriginalContract.DisplayUnit;
-			txtOrigUsedToDate.Text = ValueOf(m_oOriginalContract, "UsedToDate").ToString(m_NumberFormatString);
-			txtOrigForecast.Text = ValueOf(m_oOriginalContract, "Forecast").ToString(m_NumberFormatString);
-		}
-		/// <summary>
-		/// A value the database left empty reads as 0.
-		/// </summary>
-		private static double ValueOf(DataRow row, string column)
-		{
-			if (row.IsNull(column))
-				return 0;
-			return (double)row[column];
+			txtOrigUsedToDate.Text = m_oOriginalContract.UsedToDate.ToString(m_NumberFormatString);
+			txtOrigForecast.Text = m_oOriginalContract.Forecast.ToString(m_NumberFormatString);
 		}
 	}
 }

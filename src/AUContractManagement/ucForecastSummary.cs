@@ -164,8 +164,7 @@ namespace BelneLia.AUContractManagement
 				double dSum = 0;
 				foreach (ForecastData.ForecastValuesRow value in forecast.GetChildRows("ForecastForecastValues"))
 				{
-					if (!value.IsNull("Value"))
-						dSum += value.Value;
+					dSum += value.Value;
 				}
 				object oStart = DBNull.Value;
 				object oEnd = DBNull.Value;

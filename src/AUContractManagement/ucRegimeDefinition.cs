@@ -934,11 +934,6 @@ namespace BelneLia.AUContractManagement
 			bool bRenamed = sNewName != m_DisplayRegime.RegimeID;
 			if (bRenamed)
 			{
-				if (sNewName.Length == 0)
-				{
-					MessageBox.Show("A regime needs a name.", "Regime not changed");
-					return;
-				}
 				TariffData.tblRegimesRow other = m_TariffData.tblRegimes.FindByRegimeID(sNewName);
 				if (other != null && other != m_DisplayRegime)
 				{
