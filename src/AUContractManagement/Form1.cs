@@ -1068,6 +1068,8 @@ namespace BelneLia.AUContractManagement
         private void InitialiseForecastTree(RegimeFunctions rf, ForecastFunctions ff)
         {
             //Now populate the tree
+            // With no node selected, Mono's Clear selects no other node while it removes them.
+            treeView1.SelectedNode = null;
             treeView1.Nodes.Clear();
             // The image list has to be in place before nodes get their icon indexes.
             treeView1.ImageList = this.ilTreeViewIcons;
@@ -2339,6 +2341,9 @@ namespace BelneLia.AUContractManagement
         {
             TreeNode forecastBranch = GetForecastRootNode();
             TreeNode node = GetNode(e.ForecastID, true, forecastBranch);
+            // A forecast cleared or replaced since it was shown has no node to mark.
+            if (node == null)
+                return;
             if (e.Valid)
             {
                 if (e.UpdateFromAU)

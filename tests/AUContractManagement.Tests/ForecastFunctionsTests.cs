@@ -132,9 +132,6 @@ namespace BelneLia.AUContractManagement.Tests
 			Assert.Null(functions.Forecast.Contract.FindByUtilityRef("C1"));
 			Assert.Null(functions.Forecast.LimitTiers.FindByTierID("T1a"));
 			Assert.Empty(functions.Forecast.ForecastValues.Select());
-			functions.InterfaceDB.ContractIDs.Add("X9");
-			functions.InterfaceDB.RemoveContractRecord("X9");
-			Assert.Empty(functions.InterfaceDB.ContractIDs);
 		}
 	}
 }

@@ -234,6 +234,49 @@ namespace BelneLia.AUContractManagement.Tests
 		}
 
 		[Fact]
+		public void SelectingANodeAfterClearDataLeavesTheClearedForecast()
+		{
+			Form1 form = Start();
+			UpdateC1FromOptimiser(form);
+			Select(form, "Contract Forecasting", "Forecasts", "C1");
+			Answer("Yes");
+			Click(form, "mnuClearData");
+			Select(form, "Regime Pricing", "Optimiser Contracts", "C2");
+			Assert.Equal("C2", Get<ucContractsView>(form, "ucContractsView1").ContractID);
+		}
+
+		[Fact]
+		public void OptionsReloadAfterAForecastWasShownRebuildsTheTree()
+		{
+			Form1 form = Start();
+			UpdateC1FromOptimiser(form);
+			Select(form, "Contract Forecasting", "Forecasts", "C1");
+			Answer("Yes");
+			Click(form, "mnuClearData");
+			Answer("OK", delegate(Form dialog) { Get<TextBox>(dialog, "txtForecastFile").Text = Path.Combine(m_Host.Folder, "Other.xml"); });
+			Click(form, "menuItem3");
+			Assert.Equal(2, Get<TreeView>(form, "treeView1").Nodes.Count);
+			Assert.NotNull(Node(form, "Regime Pricing", "Defined Dates"));
+		}
+
+		[Fact]
+		public void UpdateMakesNoNewForecastOfAContractLinkedSinceItWasTicked()
+		{
+			Form1 form = Start();
+			UpdateC1FromOptimiser(form);
+			Select(form, "Contract Forecasting", "Optimiser Contracts");
+			CheckedListBox ticked = Get<CheckedListBox>(Get<BelneLia.ucOptimiserContractsView.ucOptimiserContractsView>(form, "ucOptimiserContractsView1"), "clbOptimserContracts");
+			ticked.SetItemChecked(ticked.Items.IndexOf("C2"), true);
+			Select(form, "Contract Forecasting", "Forecasts", "C1");
+			CheckedListBox linked = Get<CheckedListBox>(Get<BelneLia.ucForecastView.ucForecastView>(form, "ucForecastView1"), "chklbSelectedContracts");
+			linked.SetItemChecked(linked.Items.IndexOf("C2"), true);
+			Select(form, "Contract Forecasting", "Optimiser Contracts");
+			Click(Get<BelneLia.ucOptimiserContractsView.ucOptimiserContractsView>(form, "ucOptimiserContractsView1"), "btnUpdate");
+			Assert.Equal(1, Get<ForecastData>(form, "fd").Forecast.Rows.Count);
+			Assert.Equal("1", Get<ForecastData>(form, "fd").Contract.FindByUtilityRef("C2").ForecastID);
+		}
+
+		[Fact]
 		public void LogPanelOpensTheLogInNotepad()
 		{
 			Form1 form = Start();

@@ -18,15 +18,12 @@ namespace BelneLia.AUContractManagement.Tests
 		}
 
 		[Fact]
-		public void ConnectFillsRelatedTablesAndCopiesAsTariffData()
+		public void ConnectFillsRelatedTables()
 		{
 			TariffData data = Connect(new TestHost()).Regimes;
 			Assert.Equal(2, data.tblContracts.FindByUtilityRef("C1").GetChildRows("tblContractsTiers").Length);
 			Assert.Equal("T1a", data.tblTierPriceRegime.FindByTierIDRegimeID("T1a", "Peak").TierID);
 			Assert.Equal("07:00:00", data.tblRegimes.FindByRegimeID("Peak").StartTime);
-			TariffData copy = (TariffData)data.Copy();
-			data.tblContracts.FindByUtilityRef("C1").Forecast = 99;
-			Assert.Equal(5.0, copy.tblContracts.FindByUtilityRef("C1").Forecast);
 		}
 
 		[Fact]

@@ -230,8 +230,8 @@ namespace BelneLia.AUCMManager.Forecast
 		}
 
 		/// <summary>
-		/// Each contract ticked for update becomes a new forecast linked to it, with its legend
-		/// the contract's UtilityRef; each ticked forecast, and each new one, takes the
+		/// Each contract ticked for update that no forecast has yet becomes a new forecast linked
+		/// to it, with its legend the contract's UtilityRef; each ticked forecast, and each new one, takes the
 		/// optimiser's results for its contracts over the chosen periods.
 		/// </summary>
 		public void UpdateFromOptimiser()
@@ -239,6 +239,8 @@ namespace BelneLia.AUCMManager.Forecast
 			DataRow[] periods = m_oInterfaceDB.SelectedPeriods();
 			foreach (string sUtilityRef in m_oInterfaceDB.ContractIDs)
 			{
+				if (m_oForecastData.Contract.FindByUtilityRef(sUtilityRef) != null)
+					continue;
 				ForecastData.ForecastRow oForecast = (ForecastData.ForecastRow)m_oForecastData.Forecast.NewRow();
 				oForecast.ID = NewID(m_oForecastData.Forecast);
 				oForecast.Legend = sUtilityRef;
