@@ -167,6 +167,21 @@ namespace BelneLia.AUContractManagement.Tests
 		}
 
 		[Fact]
+		public void SaveRegimesWritesAUnitChangeWithItsConvertedValues()
+		{
+			Form1 form = Start();
+			UpdateC1FromOptimiser(form);
+			Select(form, "Contract Forecasting", "Forecasts", "C1");
+			ComboBox units = Get<ComboBox>(Get<BelneLia.ucForecastView.ucForecastView>(form, "ucForecastView1"), "cmbUnits");
+			units.SelectedIndex = units.Items.IndexOf("kg");
+			Click(form, "menuSaveRegime");
+			TariffData saved = new RegimeFunctions(new Mono.Data.Sqlite.SqliteConnection("Data Source=" + m_Host.TariffFile), "38.0").Connect();
+			Assert.Equal("kg", saved.tblContracts.FindByUtilityRef("C1").DisplayUnit);
+			Assert.Equal(2000.0, saved.tblContracts.FindByUtilityRef("C1").UsedToDate, 6);
+			Assert.Equal(10000.0, saved.Tiers.FindByTierID("T1b").MaxUsage, 6);
+		}
+
+		[Fact]
 		public void FileMenuSavesClearsLoadsAndAsksOnExit()
 		{
 			Form1 form = Start();

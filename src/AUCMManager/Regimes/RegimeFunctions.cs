@@ -6,14 +6,14 @@ using BelneLia.AUUnitConverter;
 namespace BelneLia.AUCMManager.Regimes
 {
 	/// <summary>
-	/// Reads the tariff database into a TariffData and writes its regimes back.
+	/// Reads the tariff database into a TariffData and writes it back.
 	/// </summary>
 	public class RegimeFunctions
 	{
 		/// <summary>
 		/// The tables Save Regimes writes, parents first.
 		/// </summary>
-		private static readonly string[] s_RegimeTables = { "tblRegimes", "tblTierPrices", "tblTierPriceRegime" };
+		private static readonly string[] s_RegimeTables = { "tblContracts", "Tiers", "tblRegimes", "tblTierPrices", "tblTierPriceRegime" };
 
 		private SqliteConnection m_oConnection;
 		private string m_sVersion;
@@ -92,9 +92,9 @@ namespace BelneLia.AUCMManager.Regimes
 		}
 
 		/// <summary>
-		/// Writes the regimes, tier prices and their links back to the database. The views accept
-		/// their changes as they go, so row states do not tell what changed: the three tables are
-		/// rewritten whole, in one transaction.
+		/// Writes the contracts, tiers, regimes, tier prices and their links back to the database.
+		/// The views accept their changes as they go, so row states do not tell what changed: the
+		/// tables are rewritten whole, in one transaction.
 		/// </summary>
 		public void UpdateRegimeValues()
 		{
