@@ -231,8 +231,8 @@ namespace BelneLia.AUCMManager.Forecast
 
 		/// <summary>
 		/// Each contract ticked for update that no forecast has yet becomes a new forecast linked
-		/// to it, with its legend the contract's UtilityRef; each ticked forecast, and each new one, takes the
-		/// optimiser's results for its contracts over the chosen periods.
+		/// to it, with its legend the contract's UtilityRef; each ticked forecast, and each new
+		/// one, takes the optimiser's results for its contracts over the chosen periods.
 		/// </summary>
 		public void UpdateFromOptimiser()
 		{

@@ -10,11 +10,6 @@ namespace BelneLia.AUCMManager.Regimes
 	/// </summary>
 	public class RegimeFunctions
 	{
-		/// <summary>
-		/// The tables Save Regimes writes, parents first.
-		/// </summary>
-		private static readonly string[] s_RegimeTables = { "tblContracts", "Tiers", "tblRegimes", "tblTierPrices", "tblTierPriceRegime" };
-
 		private SqliteConnection m_oConnection;
 		private string m_sVersion;
 		private TariffData m_oTariffData;
@@ -94,7 +89,7 @@ namespace BelneLia.AUCMManager.Regimes
 		/// <summary>
 		/// Writes the contracts, tiers, regimes, tier prices and their links back to the database.
 		/// The views accept their changes as they go, so row states do not tell what changed: the
-		/// tables are rewritten whole, in one transaction.
+		/// tables are rewritten whole, in one transaction, parents first as Connect reads them.
 		/// </summary>
 		public void UpdateRegimeValues()
 		{
@@ -103,18 +98,17 @@ namespace BelneLia.AUCMManager.Regimes
 			{
 				using (SqliteTransaction oTransaction = m_oConnection.BeginTransaction())
 				{
-					for (int i = s_RegimeTables.Length - 1; i >= 0; i--)
+					for (int i = m_oTariffData.Tables.Count - 1; i >= 0; i--)
 					{
-						using (SqliteCommand oDelete = new SqliteCommand("DELETE FROM " + s_RegimeTables[i], m_oConnection, oTransaction))
+						using (SqliteCommand oDelete = new SqliteCommand("DELETE FROM " + m_oTariffData.Tables[i].TableName, m_oConnection, oTransaction))
 							oDelete.ExecuteNonQuery();
 					}
-					foreach (string sTable in s_RegimeTables)
+					foreach (DataTable oTable in m_oTariffData.Tables)
 					{
-						DataTable oTable = m_oTariffData.Tables[sTable];
 						string[] names = new string[oTable.Columns.Count];
 						for (int i = 0; i < names.Length; i++)
 							names[i] = oTable.Columns[i].ColumnName;
-						string sInsert = "INSERT INTO " + sTable + " (" + string.Join(", ", names) + ") VALUES (@" + string.Join(", @", names) + ")";
+						string sInsert = "INSERT INTO " + oTable.TableName + " (" + string.Join(", ", names) + ") VALUES (@" + string.Join(", @", names) + ")";
 						foreach (DataRow oRow in oTable.Rows)
 						{
 							if (oRow.RowState == DataRowState.Deleted)
@@ -134,8 +128,7 @@ namespace BelneLia.AUCMManager.Regimes
 			{
 				m_oConnection.Close();
 			}
-			foreach (string sTable in s_RegimeTables)
-				m_oTariffData.Tables[sTable].AcceptChanges();
+			m_oTariffData.AcceptChanges();
 		}
 	}
 }
