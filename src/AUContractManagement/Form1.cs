@@ -24,9 +24,10 @@ namespace BelneLia.AUContractManagement
 #region "private members"
         /// <summary>
         /// This version is used in every registry path below, so settings are kept separately for
-        /// each product version.
+        /// each product version. The constructor sets it to the version the program was started
+        /// with.
         /// </summary>
-        private const string PRODUCTVERSION = "38.0";
+        private static string PRODUCTVERSION = "38.0";
         private const string ATUTILTYKEY = "Software\\Belnelia\\Aspen Utilities\\";
         private const string ATDBKEY = "\\Databases";
         private const string ATCMANAGERKEY = "\\DataEditors\\ContractManager";
@@ -176,6 +177,7 @@ namespace BelneLia.AUContractManagement
         /// </summary>
         public Form1(string sProductVersion)
         {
+            PRODUCTVERSION = ProductAttributes.sProductVersion = sProductVersion;
             InitializeComponent();
 
             // The log path has to be set up before InitialiseGUI runs, because its error handlers
@@ -205,17 +207,14 @@ namespace BelneLia.AUContractManagement
         }
 
 		/// <summary>
-		/// Clean up any resources being used.
+		/// Offers to save unsaved changes before the window closes.
 		/// </summary>
-		protected override void Dispose( bool disposing )
+		protected override void OnClosing(CancelEventArgs e)
 		{
-			if( disposing )
-			{
                 // if the user has made any change without saving then offer them the option to save
                 if (this.mnuSave.Enabled)
                 {
-                    // Closing with unsaved changes offers to save. Cancel returns before the base
-                    // Dispose is called.
+                    // Closing with unsaved changes offers to save. Cancel keeps the window open.
                     switch (MessageBox.Show("Would you like to save your changes?", "Save Changes?", MessageBoxButtons.YesNoCancel))
                     {
                         case DialogResult.No:
@@ -236,10 +235,20 @@ namespace BelneLia.AUContractManagement
                             break;
                         default:
                             // Cancel
-                            disposing = false;
+                            e.Cancel = true;
                             return;
                     }
                 }
+			base.OnClosing(e);
+		}
+
+		/// <summary>
+		/// Clean up any resources being used.
+		/// </summary>
+		protected override void Dispose( bool disposing )
+		{
+			if( disposing )
+			{
 				if (components != null) 
 				{
 					components.Dispose();
@@ -768,7 +777,7 @@ namespace BelneLia.AUContractManagement
                 }
             }
 
-            Form1 form1 = new Form1(PRODUCTVERSION);
+            Form1 form1 = new Form1(sVersion);
             System.Windows.Forms.Application.Run(form1);
         }
 
@@ -913,6 +922,8 @@ namespace BelneLia.AUContractManagement
                         catch (Exception e)
                         {
                             Console.WriteLine(e.Message);
+                            sbStatusBar.Panels[0].Text = e.Message;
+                            WriteToLog(e.Message, ATCMException.ATEseverity.ERROR);
                         }
                     }
                 }
@@ -1403,9 +1414,6 @@ namespace BelneLia.AUContractManagement
         /// </summary>
         private void mnuLdForecast_Click(object sender, System.EventArgs e)
         {
-            // A fresh ForecastFunctions object replaces the old one before the dialog is even
-            // shown.
-            this.oFCFuncs = new ForecastFunctions();
             this.ofd1.Title = "Load Forecast";
             this.ofd1.Filter = " XML | *.xml";
             if (ofd1.ShowDialog() == DialogResult.OK)
@@ -1418,8 +1426,13 @@ namespace BelneLia.AUContractManagement
                     if (adkey == null)
                         adkey = Registry.CurrentUser.CreateSubKey(ATUTILTYKEY + PRODUCTVERSION + ATDBKEY);
                     adkey.SetValue("ForecastFile", ofd1.FileName);
+                    adkey.Close();
                 }
-                // The loaded file's data replaces fd, and the tree is rebuilt from it.
+                // A fresh ForecastFunctions object, with its message handler, loads the chosen
+                // file only once one is chosen. The loaded file's data replaces fd, and the tree
+                // is rebuilt from it.
+                this.oFCFuncs = new ForecastFunctions();
+                this.oFCFuncs.Message += new BelneLia.AUCMManager.Forecast.MessageHandler(oFCFuncs_Message);
                 this.fd = this.oFCFuncs.Connect(m_oTariffConnection, ofd1.FileName);
                 this.dataGrid1.SetDataBinding(this.fd, "");
                 this.InitialiseForecastTree(this.oRGFuncs, this.oFCFuncs);
@@ -1930,6 +1943,9 @@ namespace BelneLia.AUContractManagement
                     this.sbStatusBar.Panels[0].Text = s;
                     WriteToLog(s, ATCMException.ATEseverity.CRITICAL);
                 }
+                // When loading failed, fd still takes the forecast object's data (none, or what
+                // could be read), so that the tree below has forecasts to walk.
+                this.fd = this.oFCFuncs.Forecast;
 				// An empty or null file name is logged as a warning, not an error. The tool still
 				// opens so that a forecast can be created.
 				if (this.oFCFuncs.ForecastFile == "" || this.oFCFuncs.ForecastFile == null)
@@ -2454,7 +2470,7 @@ namespace BelneLia.AUContractManagement
         
         /// <summary>
         /// handle menu item exit
-        /// the check for unsaved items is done in the Dispose method
+        /// the check for unsaved items is done in the OnClosing method
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>

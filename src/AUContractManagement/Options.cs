@@ -33,8 +33,8 @@ namespace BelneLia.AUContractManagement
 		private string m_sTariffData = "";
 		private string m_sInterface = "";
 		private string m_sForecastFile = "";
-		private const string DATABASES_KEY = ProductAttributes.sRegistrySettingLocation + ProductAttributes.sProductVersion + "\\Databases";
-		private const string CMANAGER_KEY = ProductAttributes.sRegistrySettingLocation + ProductAttributes.sProductVersion + "\\DataEditors\\ContractManager";
+		private readonly string DATABASES_KEY = ProductAttributes.sRegistrySettingLocation + ProductAttributes.sProductVersion + "\\Databases";
+		private readonly string CMANAGER_KEY = ProductAttributes.sRegistrySettingLocation + ProductAttributes.sProductVersion + "\\DataEditors\\ContractManager";
 
 		public Options()
 		{

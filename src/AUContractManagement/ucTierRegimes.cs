@@ -223,7 +223,8 @@ namespace BelneLia.AUContractManagement
 			// create the table to hold the datagrid info
 			lblTitle.Text = "Regimes for tier - " + m_TierID;
 			// Column order is relied on elsewhere: Remove and Save read the regime name from cell
-			// 0, the price from cell 4 and the precedence from cell 5.
+			// 0, and Save the legend from cell 1, the price from cell 4 and the precedence from
+			// cell 5.
 			DataTable regimeTable = new DataTable();
 			regimeTable.Columns.Add(new DataColumn("RegimeID",typeof(string)));
 			// Regime name and both times are display-only; only legend, price and precedence can
@@ -277,14 +278,18 @@ namespace BelneLia.AUContractManagement
 		int hours = Convert.ToInt32(split[0]);
 		int minutes = Convert.ToInt32(split[2]);
 		Console.WriteLine(split[4].IndexOf("PM").ToString());
-		// Only hours below 12 are shifted, so 3 PM becomes 15 while 12 PM stays 12.
+		// Only hours below 12 are shifted, so 3 PM becomes 15 while 12 PM stays 12; 12 AM is
+		// the hour after midnight, 0.
 		if(split[4].IndexOf("PM")!=-1 && hours < 12)
 			hours = hours + 12;
+		else if(split[4].IndexOf("AM")!=-1 && hours == 12)
+			hours = 0;
 		// The first two characters are the seconds; any " AM" or " PM" suffix is dropped.
 		int seconds = Convert.ToInt32(split[4].Substring(0,2));
-		// Days outside 1 to 31 are replaced by 1.
+		// Days outside 1 to 31 are replaced by 1, and a day past the month's end by its last day.
 		if((day<1)||( day>31))
 			day = 1;
+		day = Math.Min(day, DateTime.DaysInMonth(2005, getMonthNumber(month)));
 		DateTime date = new DateTime(2005,getMonthNumber(month),day,hours,minutes,seconds);
 		return date.ToString();
 		}
@@ -362,6 +367,7 @@ namespace BelneLia.AUContractManagement
 				m_TariffData.tblTierPriceRegime.AddtblTierPriceRegimeRow(m_TierID+"."+theForm.SelectedRegime,m_TierID,newRegime,newRow);
 				initialiseDisplay();
 			}
+			theForm.Dispose();
 		}
 
 		private void buttonCancel_Click(object sender, System.EventArgs e)
@@ -407,6 +413,9 @@ namespace BelneLia.AUContractManagement
 		{
 			// get the cell the current row is on
 			int currentRow = dataGridTierPrices.CurrentRowIndex;
+			// with no regimes, or on the grid's new row, there is no regime to remove
+			if (currentRow < 0 || currentRow >= m_data.Length)
+				return;
 			// The selected grid row must name a regime that has both a link row and a price row
 			// for this tier.
 			string regimeName = dataGridTierPrices[dataGridTierPrices.CurrentRowIndex,0].ToString();
@@ -438,6 +447,7 @@ namespace BelneLia.AUContractManagement
 			{
 				string regimeName = dataGridTierPrices[i,0].ToString();
 				TariffData.tblTierPricesRow tierPricesRow = m_TariffData.tblTierPrices.FindByID(m_TierID+"."+regimeName);
+				tierPricesRow.Legend = dataGridTierPrices[i,1].ToString();
 				tierPricesRow.Price = Convert.ToDouble(dataGridTierPrices[i,4]);
 				tierPricesRow.Precedence = Convert.ToInt32(dataGridTierPrices[i,5]);
 			}

@@ -661,9 +661,8 @@ namespace BelneLia.ucForecastView
 		private void m_ForecastTable_ColumnChanged(object sender, System.Data.DataColumnChangeEventArgs e) {
 			// do updates only
 			if (!m_bReadingData) {
-				// Reads start and end from the grid's current row, not from e.Row. A cell still
-				// holding DBNull fails the cast, and the row is left unmarked until both times
-				// exist.
+				// Reads start and end from the changed row, e.Row. A cell still holding DBNull
+				// fails the cast, and the row is left unmarked until both times exist.
 				int row = dgPeriodValues.CurrentCell.RowNumber;
 				int column = dgPeriodValues.CurrentCell.ColumnNumber;
 				// the end time must be after the start time
@@ -671,8 +670,8 @@ namespace BelneLia.ucForecastView
 				DateTime dtStart=System.DateTime.Now;
 				DateTime dtEnd=System.DateTime.Now;
 				try {
-					dtStart = (DateTime)dgPeriodValues[row, START_COLUMN];
-					dtEnd = (DateTime)dgPeriodValues[row, END_COLUMN];
+					dtStart = (DateTime)e.Row["StartTime"];
+					dtEnd = (DateTime)e.Row["EndTime"];
 				}catch(Exception ex) {
 					if( ex is InvalidCastException) {
 						return;
@@ -827,7 +826,7 @@ namespace BelneLia.ucForecastView
 		/// ItemCheck fires before the check state changes. Unchecking a contract unticks every tier
 		/// in the list, and each untick goes through chklbLimitingTiers_ItemCheck, clearing its Sum
 		/// flag and raising TierSelected. If the add or delete throws, no ContractAssociated event
-		/// is raised, but the rest of the method still runs.
+		/// is raised and the item keeps its check, but the rest of the method still runs.
 		/// </summary>
 		private void chklbSelectedContracts_ItemCheck(object sender, ItemCheckEventArgs e) {
 			if (m_bReadingData) {
@@ -843,6 +842,7 @@ namespace BelneLia.ucForecastView
 					ForecastAssociatedWithContractEventArgs args = new ForecastAssociatedWithContractEventArgs(m_ForecastID, sContractID, true);
 					OnContractAssociated(args);
 				} catch (Exception) {
+					e.NewValue = e.CurrentValue;
 				}
 			} else if (e.NewValue == CheckState.Unchecked) {
 				try {
@@ -854,6 +854,7 @@ namespace BelneLia.ucForecastView
 					}
 					OnContractAssociated(args);
 				} catch (Exception) {
+					e.NewValue = e.CurrentValue;
 				}
 			}
 			PopulateTakePayTierCombo();
@@ -1021,8 +1022,8 @@ namespace BelneLia.ucForecastView
 		public bool ValidateData() {
 			// Rows are checked in start-time order. Each period must end after it starts, and its
 			// end must equal the next row's start exactly: 00:00–06:00 followed by 06:00–12:00
-			// passes, but a next start of 06:01 fails. Rows whose start or end is still empty are
-			// skipped.
+			// passes, but a next start of 06:01 fails. A row whose start or end is still empty
+			// fails too, as Apply cannot make a period of it.
 			bool bValid = true;
 			MessageEventArgs msg;
 			DataRow[] rows = m_ForecastTable.Select("", "StartTime ASC");
@@ -1053,7 +1054,11 @@ namespace BelneLia.ucForecastView
 								OnMessage(msg);
 							}
 						}
+					} else {
+						bValid = false;
 					}
+				} else {
+					bValid = false;
 				}
 			}
 			args = new ForecastValidateEventArgs(m_ForecastID, bValid, chkUpdateFromAU.Checked);
@@ -1447,9 +1452,9 @@ namespace BelneLia.ucForecastView
 				oPeriodSet.StartTime = oPeriods[0].StartTime;
 				oPeriodSet.EndTime = oPeriods[oPeriods.Length - 1].EndTime;
 				ForecastData.ForecastRow oForecast = m_ForecastData.Forecast.FindByID(m_ForecastID);
-				DataRow[] rows = m_ForecastTable.Select("");
+				DataRow[] rows = m_ForecastTable.Select("", "StartTime ASC");
 				// Values are matched by position: value i goes to the i-th period by start time
-				// but is read from the table in stored row order. The two orders must agree.
+				// and is read from the table in the same start-time order.
 				for (int i = 0; i < oPeriods.Length; i++) {
 					m_ForecastData.ForecastValues.AddForecastValuesRow(oForecast, oPeriods[i], (double)rows[i]["Forecast"], oPeriods[i].PeriodNumber);
 				}
@@ -1574,7 +1579,7 @@ namespace BelneLia.ucForecastView
 							field = fields[4].ToString();
 							newRow["Forecast"] = Convert.ToDouble(field);
 						}
-						if (fieldCount > 5) {
+						if (fieldCount > 5 && m_ForecastTable.Columns.Contains("Unit")) {
 							field = fields[5].ToString();
 							newRow["Unit"] = field;
 						}
@@ -1770,6 +1775,7 @@ namespace BelneLia.ucForecastView
 			if (width > longest) {
 				longest = width;
 			}
+			g.Dispose();
 			return longest + spaceWidth;
 		}
 

@@ -290,7 +290,7 @@ namespace BelneLia.ucOptimiserContractsView
 		}
 		/// <summary>
 		/// Items look like "3 : " followed by the start time in m_DateTimeFormat. With no periods,
-		/// SelectedIndex = 0 throws ArgumentOutOfRangeException.
+		/// nothing is selected.
 		/// </summary>
 		private void PopulateStartCmb()
 		{
@@ -306,7 +306,8 @@ namespace BelneLia.ucOptimiserContractsView
 				Item = PeriodRows[i].ItemArray[0].ToString()+" : " + DisplayDate;
 				cmbStartPeriod.Items.Add(Item);
 			}
-			cmbStartPeriod.SelectedIndex = 0;
+			if (cmbStartPeriod.Items.Count > 0)
+				cmbStartPeriod.SelectedIndex = 0;
 			cmbStartPeriod.EndUpdate();
 		}
 		private void PopulateEndCmb()
@@ -318,7 +319,7 @@ namespace BelneLia.ucOptimiserContractsView
 			DataRow[] PeriodRows = m_DataTable.Select("", "EndTime");
 			for (int i = 0; i < m_DataTable.Rows.Count; i++)
 			{
-				Date = System.Convert.ToDateTime(PeriodRows[i].ItemArray[1].ToString());
+				Date = System.Convert.ToDateTime(PeriodRows[i].ItemArray[2].ToString());
 				string DisplayDate = Date.ToString(m_DateTimeFormat);
 				Item = PeriodRows[i].ItemArray[0].ToString()+" : " + DisplayDate;
 				cmbEndPeriod.Items.Add(Item);
@@ -377,6 +378,7 @@ namespace BelneLia.ucOptimiserContractsView
 			{
 				iMaxWidth = iWidth;
 			}
+			g.Dispose();
 			return (iMaxWidth + widthSpace);
 		}
 		private void SetFormatting()
@@ -645,7 +647,7 @@ namespace BelneLia.ucOptimiserContractsView
 
 		/// <summary>
 		/// ItemCheck fires before the check state changes, so NewValue is the state being set.
-		/// Exceptions thrown by subscribers are swallowed. Indeterminate raises nothing.
+		/// When a subscriber throws, the item keeps its check. Indeterminate raises nothing.
 		/// </summary>
 		private void clbOptimserContracts_ItemCheck(object sender, System.Windows.Forms.ItemCheckEventArgs e)
 		{
@@ -663,7 +665,7 @@ namespace BelneLia.ucOptimiserContractsView
 						new ContractSelectedEventArgs(ContractID, true);
 					OnContractSelected(ContractArgs);
 				}
-				catch (Exception){}
+				catch (Exception){ e.NewValue = e.CurrentValue; }
 			}
 			else if (e.NewValue == CheckState.Unchecked)
 			{
@@ -674,8 +676,9 @@ namespace BelneLia.ucOptimiserContractsView
 						new ContractSelectedEventArgs(ContractID, false);
 					OnContractSelected(ContractArgs);
 				}
-				catch (Exception){}
+				catch (Exception){ e.NewValue = e.CurrentValue; }
 			}
+			Cursor.Current = Cursors.Default;
 		}
 
 		/// <summary>
@@ -701,7 +704,7 @@ namespace BelneLia.ucOptimiserContractsView
 						new ForecastSelectedEventArgs(ForecastID, true);
 					OnForecastSelected(ForecastArgs);
 				}
-				catch (Exception){}
+				catch (Exception){ e.NewValue = e.CurrentValue; }
 			}
 			else if (e.NewValue == CheckState.Unchecked)
 			{
@@ -712,7 +715,7 @@ namespace BelneLia.ucOptimiserContractsView
 						new ForecastSelectedEventArgs(ForecastID, false);
 					OnForecastSelected(ForecastArgs);
 				}
-				catch (Exception){}
+				catch (Exception){ e.NewValue = e.CurrentValue; }
 			}
 			clbForecasts.EndUpdate();
 			m_bReadingData = false;
@@ -720,20 +723,20 @@ namespace BelneLia.ucOptimiserContractsView
 		}
 
 		/// <summary>
-		/// m_iStartPeriod is updated even during a reload, but m_StartTime is set only by
-		/// user-driven changes.
+		/// m_iStartPeriod and m_StartTime are updated even during a reload.
 		/// </summary>
 		private void cmbStartPeriod_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
 			DataRow[] PeriodRows = m_DataTable.Select("", "StartTime");
 			m_iStartPeriod = cmbStartPeriod.SelectedIndex+1;
+			if (m_iStartPeriod > 0)
+				m_StartTime = (System.DateTime)PeriodRows[m_iStartPeriod-1]["StartTIme"];
 			if (m_bReadingData)
 				return;
 			// If the start moves past the end, the end follows it, which raises the end combo's
 			// handler.
 			if (cmbStartPeriod.SelectedIndex > (m_iEndPeriod-1))
 				cmbEndPeriod.SelectedIndex = cmbStartPeriod.SelectedIndex;
-			m_StartTime = (System.DateTime)PeriodRows[m_iStartPeriod-1]["StartTIme"];
 		}
 
 		/// <summary>
@@ -786,13 +789,14 @@ namespace BelneLia.ucOptimiserContractsView
 		{
 			DataRow[] PeriodRows = m_DataTable.Select("", "StartTime");
 			m_iEndPeriod = cmbEndPeriod.SelectedIndex+1;
+			if (m_iEndPeriod > 0)
+				m_EndTime = (System.DateTime)PeriodRows[m_iEndPeriod-1]["EndTime"];
 			if (m_bReadingData) 
 				return;
 			// The start follows the end back when the end moves before it, so start never exceeds
 			// end.
 			if((m_iStartPeriod-1) > cmbEndPeriod.SelectedIndex)
 				cmbStartPeriod.SelectedIndex = cmbEndPeriod.SelectedIndex;
-			m_EndTime = (System.DateTime)PeriodRows[m_iEndPeriod-1]["EndTime"];
 		}
 
 	}

@@ -37,6 +37,15 @@ namespace BelneLia.AUContractManagement.Tests
 		}
 
 		[Fact]
+		public void StartWithAnUnreadableForecastFileBuildsTheTreeWithoutForecasts()
+		{
+			File.WriteAllText(m_Host.ForecastFile, "not a forecast file");
+			Form1 form = Start();
+			Assert.Empty(Node(form, "Contract Forecasting", "Forecasts").Nodes);
+			Assert.NotNull(Node(form, "Regime Pricing", "Defined Dates", "Peak"));
+		}
+
+		[Fact]
 		public void SelectingAContractOrATierShowsIt()
 		{
 			Form1 form = Start();
@@ -51,11 +60,15 @@ namespace BelneLia.AUContractManagement.Tests
 		{
 			Form1 form = Start();
 			Select(form, "Regime Pricing", "Optimiser Contracts", "C1", "T1a", "Regime Pricing");
-			DataGrid prices = Get<DataGrid>(Get<ucTierRegimes>(form, "ucTierRegimes1"), "dataGridTierPrices");
-			Assert.Equal(2, ((System.Data.DataView)prices.DataSource).Count);
-
-			Select(form, "Regime Pricing", "Optimiser Contracts", "C1", "T1b", "Regime Pricing");
 			ucTierRegimes view = Get<ucTierRegimes>(form, "ucTierRegimes1");
+			DataGrid prices = Get<DataGrid>(view, "dataGridTierPrices");
+			Assert.Equal(2, ((System.Data.DataView)prices.DataSource).Count);
+			((System.Data.DataView)prices.DataSource).Table.Select("RegimeID = 'Peak'")[0]["Legend"] = "Peak edited";
+			Click(view, "buttonSave");
+
+			// T1b has no regimes: Remove finds no row to remove
+			Select(form, "Regime Pricing", "Optimiser Contracts", "C1", "T1b", "Regime Pricing");
+			Click(view, "buttonRemove");
 			Answer("OK");
 			Click(view, "buttonAdd");
 			Assert.NotNull(Node(form, "Regime Pricing", "Optimiser Contracts", "C1", "T1b", "Regime Pricing", "OffPeak"));
@@ -64,6 +77,21 @@ namespace BelneLia.AUContractManagement.Tests
 			Click(form, "menuSaveRegime");
 			Assert.Equal(3L, TestHost.Scalar(m_Host.TariffFile, "SELECT COUNT(*) FROM tblTierPrices"));
 			Assert.Equal("T1b", TestHost.Scalar(m_Host.TariffFile, "SELECT TierID FROM tblTierPriceRegime WHERE ID = 'T1b.OffPeak'"));
+			Assert.Equal("Peak edited", TestHost.Scalar(m_Host.TariffFile, "SELECT Legend FROM tblTierPrices WHERE ID = 'T1a.Peak'"));
+		}
+
+		[Fact]
+		public void TierRegimesShowTheHourAfterMidnightAndTheLastDayOfAShortMonth()
+		{
+			Form1 form = Start();
+			TariffData.tblRegimesRow peak = Get<TariffData>(form, "td").tblRegimes.FindByRegimeID("Peak");
+			peak.StartTime = "12:30:00 AM";
+			peak.EndMonth = "Feb";
+			peak.EndDay = 31;
+			Select(form, "Regime Pricing", "Optimiser Contracts", "C1", "T1a", "Regime Pricing");
+			System.Data.DataRow shown = ((System.Data.DataView)Get<DataGrid>(Get<ucTierRegimes>(form, "ucTierRegimes1"), "dataGridTierPrices").DataSource).Table.Select("RegimeID = 'Peak'")[0];
+			Assert.Equal(new System.DateTime(2005, 1, 1, 0, 30, 0).ToString(), shown["StartTime"]);
+			Assert.Equal(new System.DateTime(2005, 2, 28, 19, 0, 0).ToString(), shown["EndTime"]);
 		}
 
 		[Fact]
@@ -86,6 +114,10 @@ namespace BelneLia.AUContractManagement.Tests
 
 			Select(form, "Regime Pricing", "Defined Dates");
 			Assert.Equal("tblRegimes", ((System.Data.DataTable)Get<DataGrid>(form, "dataGrid1").DataSource).TableName);
+			// the "Regime Pricing" root, which has no parent, lists the regimes too
+			Get<DataGrid>(form, "dataGrid1").DataSource = null;
+			Select(form, "Regime Pricing");
+			Assert.Equal("tblRegimes", ((System.Data.DataTable)Get<DataGrid>(form, "dataGrid1").DataSource).TableName);
 		}
 
 		/// <summary>
@@ -107,12 +139,25 @@ namespace BelneLia.AUContractManagement.Tests
 			Select(form, "Contract Forecasting", "Optimiser Contracts");
 			BelneLia.ucOptimiserContractsView.ucOptimiserContractsView view = Get<BelneLia.ucOptimiserContractsView.ucOptimiserContractsView>(form, "ucOptimiserContractsView1");
 			Assert.Equal(new object[] { "C1", "C2" }, new System.Collections.ArrayList(Get<CheckedListBox>(view, "clbOptimserContracts").Items).ToArray());
-			Assert.Equal(3, Get<ComboBox>(view, "cmbEndPeriod").Items.Count);
+			ComboBox ends = Get<ComboBox>(view, "cmbEndPeriod");
+			Assert.Equal(3, ends.Items.Count);
+			Assert.Equal("3 : " + new System.DateTime(2027, 4, 1).ToString(Get<string>(view, "m_DateTimeFormat")), ends.Items[2]);
 			UpdateC1FromOptimiser(form);
 			Assert.NotNull(Node(form, "Contract Forecasting", "Forecasts", "C1", "C1"));
 			Assert.Null(Node(form, "Contract Forecasting", "Optimiser Contracts", "C1"));
 			Assert.True(Get<MenuItem>(form, "mnuSave").Enabled);
 			Assert.Equal(3, Get<ForecastData>(form, "fd").ForecastValues.Rows.Count);
+		}
+
+		[Fact]
+		public void OptimiserViewWithoutPeriodsStillTakesTicks()
+		{
+			TestHost.Scalar(m_Host.InterfaceFile, "DELETE FROM OptimiserPeriods");
+			Form1 form = Start();
+			Select(form, "Contract Forecasting", "Optimiser Contracts");
+			CheckedListBox contracts = Get<CheckedListBox>(Get<BelneLia.ucOptimiserContractsView.ucOptimiserContractsView>(form, "ucOptimiserContractsView1"), "clbOptimserContracts");
+			contracts.SetItemChecked(contracts.Items.IndexOf("C1"), true);
+			Assert.Contains("C1", Get<ForecastFunctions>(form, "oFCFuncs").InterfaceDB.ContractIDs.ToArray());
 		}
 
 		[Fact]
@@ -167,6 +212,25 @@ namespace BelneLia.AUContractManagement.Tests
 		}
 
 		[Fact]
+		public void ForecastViewRefusesAPeriodWithoutAnEndAndAppliesValuesInStartOrder()
+		{
+			Form1 form = Start();
+			UpdateC1FromOptimiser(form);
+			Select(form, "Contract Forecasting", "Forecasts", "C1");
+			BelneLia.ucForecastView.ucForecastView view = Get<BelneLia.ucForecastView.ucForecastView>(form, "ucForecastView1");
+			System.Data.DataTable periods = Get<System.Data.DataTable>(view, "m_ForecastTable");
+			System.Data.DataRow added = periods.Rows.Add(null, null, new System.DateTime(2026, 12, 1), null, 9.0);
+			Assert.False(view.ValidateData());
+			Assert.False(Get<Button>(view, "btnApply").Enabled);
+
+			added["EndTime"] = new System.DateTime(2027, 1, 1);
+			Assert.True(view.ValidateData());
+			Click(view, "btnApply");
+			System.Data.DataRow[] values = Get<ForecastData>(form, "fd").ForecastValues.Select("", "PeriodNumber");
+			Assert.Equal(new[] { 9.0, 1.0, 2.0, 3.0 }, System.Array.ConvertAll(values, v => (double)v["Value"]));
+		}
+
+		[Fact]
 		public void SaveRegimesWritesAUnitChangeWithItsConvertedValues()
 		{
 			Form1 form = Start();
@@ -194,6 +258,11 @@ namespace BelneLia.AUContractManagement.Tests
 			Assert.True(File.Exists(file));
 			Assert.False(Get<MenuItem>(form, "mnuSave").Enabled);
 			Assert.Equal(file, Microsoft.Win32.Registry.CurrentUser.OpenSubKey(ProductAttributes.sRegistrySettingLocation + ProductAttributes.sProductVersion + "\\Databases").GetValue("ForecastFile"));
+			// a load cancelled keeps the forecasts and the file they save to
+			Answer("Cancel");
+			Click(form, "mnuLdForecast");
+			Assert.Equal(file, Get<ForecastFunctions>(form, "oFCFuncs").ForecastFile);
+			Assert.Same(Get<ForecastFunctions>(form, "oFCFuncs").Forecast, Get<ForecastData>(form, "fd"));
 
 			Answer("Yes");
 			Click(form, "mnuClearData");
@@ -206,6 +275,11 @@ namespace BelneLia.AUContractManagement.Tests
 
 			Answer("Yes");
 			Click(form, "mnuClearData");
+			bool closed = false;
+			form.Closed += delegate { closed = true; };
+			Answer("Cancel");
+			Click(form, "mnuExit");
+			Assert.False(closed);
 			Answer("No");
 			Click(form, "mnuExit");
 			Assert.True(form.IsDisposed);

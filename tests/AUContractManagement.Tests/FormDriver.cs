@@ -54,7 +54,8 @@ namespace BelneLia.AUContractManagement.Tests
 		}
 
 		/// <summary>
-		/// The dialogs answered so far; a dialog still closing is not answered twice.
+		/// The dialogs answered and still shown; a dialog still closing is not answered twice,
+		/// one shown again (a file dialog's form is reused) is.
 		/// </summary>
 		private static readonly System.Collections.ArrayList s_Answered = new System.Collections.ArrayList();
 
@@ -68,6 +69,11 @@ namespace BelneLia.AUContractManagement.Tests
 			timer.Interval = 50;
 			timer.Tick += delegate
 			{
+				foreach (Form answered in s_Answered.ToArray())
+				{
+					if (!answered.Visible)
+						s_Answered.Remove(answered);
+				}
 				foreach (Form dialog in Application.OpenForms)
 				{
 					if (!dialog.Modal || !dialog.Visible || s_Answered.Contains(dialog))
