@@ -171,13 +171,21 @@ namespace BelneLia.AUContractManagement.Tests
 			Assert.Equal(6.0, summary[0]["Sum"]);
 		}
 
+		/// <summary>
+		/// Makes C1 a forecast and shows it in the forecast view.
+		/// </summary>
+		private static BelneLia.ucForecastView.ucForecastView ShowForecastOfC1(Form1 form)
+		{
+			UpdateC1FromOptimiser(form);
+			Select(form, "Contract Forecasting", "Forecasts", "C1");
+			return Get<BelneLia.ucForecastView.ucForecastView>(form, "ucForecastView1");
+		}
+
 		[Fact]
 		public void ForecastViewEditsAppliesAndDeletesPeriodValues()
 		{
 			Form1 form = Start();
-			UpdateC1FromOptimiser(form);
-			Select(form, "Contract Forecasting", "Forecasts", "C1");
-			BelneLia.ucForecastView.ucForecastView view = Get<BelneLia.ucForecastView.ucForecastView>(form, "ucForecastView1");
+			BelneLia.ucForecastView.ucForecastView view = ShowForecastOfC1(form);
 			System.Data.DataTable periods = Get<System.Data.DataTable>(view, "m_ForecastTable");
 			Assert.Equal(3, periods.Rows.Count);
 			periods.Select("PeriodNumber = 2")[0]["Forecast"] = 7.5;
@@ -215,9 +223,7 @@ namespace BelneLia.AUContractManagement.Tests
 		public void ForecastViewRefusesAPeriodWithoutAnEndAndAppliesValuesInStartOrder()
 		{
 			Form1 form = Start();
-			UpdateC1FromOptimiser(form);
-			Select(form, "Contract Forecasting", "Forecasts", "C1");
-			BelneLia.ucForecastView.ucForecastView view = Get<BelneLia.ucForecastView.ucForecastView>(form, "ucForecastView1");
+			BelneLia.ucForecastView.ucForecastView view = ShowForecastOfC1(form);
 			System.Data.DataTable periods = Get<System.Data.DataTable>(view, "m_ForecastTable");
 			System.Data.DataRow added = periods.Rows.Add(null, null, new System.DateTime(2026, 12, 1), null, 9.0);
 			Assert.False(view.ValidateData());
@@ -234,9 +240,7 @@ namespace BelneLia.AUContractManagement.Tests
 		public void SaveRegimesWritesAUnitChangeWithItsConvertedValues()
 		{
 			Form1 form = Start();
-			UpdateC1FromOptimiser(form);
-			Select(form, "Contract Forecasting", "Forecasts", "C1");
-			ComboBox units = Get<ComboBox>(Get<BelneLia.ucForecastView.ucForecastView>(form, "ucForecastView1"), "cmbUnits");
+			ComboBox units = Get<ComboBox>(ShowForecastOfC1(form), "cmbUnits");
 			units.SelectedIndex = units.Items.IndexOf("kg");
 			Click(form, "menuSaveRegime");
 			TariffData saved = new RegimeFunctions(new Mono.Data.Sqlite.SqliteConnection("Data Source=" + m_Host.TariffFile), "38.0").Connect();
