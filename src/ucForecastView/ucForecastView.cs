@@ -663,7 +663,6 @@ namespace BelneLia.ucForecastView
 			if (!m_bReadingData) {
 				// Reads start and end from the changed row, e.Row. A cell still holding DBNull
 				// fails the cast, and the row is left unmarked until both times exist.
-				int row = dgPeriodValues.CurrentCell.RowNumber;
 				int column = dgPeriodValues.CurrentCell.ColumnNumber;
 				// the end time must be after the start time
 
