@@ -229,6 +229,9 @@ namespace BelneLia.AUContractManagement
                                 sfd1.Filter = " XML | *.xml";
                                 if (sfd1.ShowDialog() == DialogResult.OK)
                                     oFCFuncs.SaveFile(sfd1.FileName);
+                                else
+                                    // nothing was saved, so the window stays open
+                                    e.Cancel = true;
                             }
                             else
                                 oFCFuncs.SaveFile(this.oFCFuncs.ForecastFile);

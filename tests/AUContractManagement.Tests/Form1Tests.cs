@@ -253,7 +253,13 @@ namespace BelneLia.AUContractManagement.Tests
 		public void FileMenuSavesClearsLoadsAndAsksOnExit()
 		{
 			Form1 form = Start();
+			bool closed = false;
+			form.Closed += delegate { closed = true; };
 			UpdateC1FromOptimiser(form);
+			// closing, choosing to save and then cancelling the file dialog keeps the window
+			Answer("Yes", delegate { Answer("Cancel"); });
+			Click(form, "mnuExit");
+			Assert.False(closed);
 			Click(form, "mnuSave");
 			Assert.Contains("use Save as", Get<StatusBar>(form, "sbStatusBar").Panels[0].Text);
 			string file = Path.Combine(m_Host.Folder, "Other.xml");
@@ -279,8 +285,6 @@ namespace BelneLia.AUContractManagement.Tests
 
 			Answer("Yes");
 			Click(form, "mnuClearData");
-			bool closed = false;
-			form.Closed += delegate { closed = true; };
 			Answer("Cancel");
 			Click(form, "mnuExit");
 			Assert.False(closed);

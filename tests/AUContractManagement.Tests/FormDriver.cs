@@ -69,17 +69,13 @@ namespace BelneLia.AUContractManagement.Tests
 			timer.Interval = 50;
 			timer.Tick += delegate
 			{
-				foreach (Form answered in s_Answered.ToArray())
-				{
-					if (!answered.Visible)
-						s_Answered.Remove(answered);
-				}
 				foreach (Form dialog in Application.OpenForms)
 				{
 					if (!dialog.Modal || !dialog.Visible || s_Answered.Contains(dialog))
 						continue;
 					timer.Stop();
 					s_Answered.Add(dialog);
+					dialog.VisibleChanged += delegate { if (!dialog.Visible) s_Answered.Remove(dialog); };
 					if (fill != null)
 						fill(dialog);
 					FindControl<Button>(dialog, delegate(Button b) { return b.Text.Replace("&", "") == button; }).PerformClick();
