@@ -1211,9 +1211,7 @@ namespace BelneLia.AUContractManagement
                         break;
                     }
                 case eNodeTypes.Forecast:
-                    // This matches the forecasts branch by its literal text, which equals
-                    // C_FORECASTS_BRANCH.
-                    if (e.Node.Text == "Forecasts")
+                    if (e.Node.Text == C_FORECASTS_BRANCH)
                     {
                         this.mnuDeleteForecast.Enabled = false;
                         this.mnuNewForecast.Enabled = true;
@@ -1815,7 +1813,7 @@ namespace BelneLia.AUContractManagement
         {
             string ProviderString = "";
             string DataString = "";
-            string keyname = "Software\\Belnelia\\Aspen Utilities\\" + PRODUCTVERSION + "\\Databases";
+            string keyname = ATUTILTYKEY + PRODUCTVERSION + ATDBKEY;
             RegistryKey rkey = Registry.CurrentUser.OpenSubKey(keyname);
             if (rkey == null) // No "Software\\Belnelia\\Aspen Utilities\\version" key in current user registry...
             {
@@ -1864,7 +1862,7 @@ namespace BelneLia.AUContractManagement
             {
                 return ConnectionString(sProductVersion, ProviderValue, DataValue);
             }
-            string keyname = "Software\\Belnelia\\Aspen Utilities\\" + PRODUCTVERSION + "\\Databases";
+            string keyname = ATUTILTYKEY + PRODUCTVERSION + ATDBKEY;
             RegistryKey rkey = Registry.CurrentUser.OpenSubKey(keyname);
             if (rkey == null) // No "Software\\Belnelia\\Aspen Utilities\\version" key in current user registry...
             {
@@ -2006,9 +2004,9 @@ namespace BelneLia.AUContractManagement
         {
             string dbPath = "";
             // see if we have a registry entry
-            RegistryKey adkey = Registry.CurrentUser.OpenSubKey("Software\\Belnelia\\Aspen Utilities\\" + PRODUCTVERSION + "\\Databases", false);
+            RegistryKey adkey = Registry.CurrentUser.OpenSubKey(ATUTILTYKEY + PRODUCTVERSION + ATDBKEY, false);
             if (adkey == null)
-                adkey = Registry.LocalMachine.OpenSubKey("Software\\Belnelia\\Aspen Utilities\\" + PRODUCTVERSION + "\\Databases", false);
+                adkey = Registry.LocalMachine.OpenSubKey(ATUTILTYKEY + PRODUCTVERSION + ATDBKEY, false);
             if (adkey != null)
                 dbPath = (string)adkey.GetValue(dbRegName);
             return dbPath;
@@ -2059,10 +2057,10 @@ namespace BelneLia.AUContractManagement
         {
             // try common first
             System.IO.StreamWriter sw;
-            RegistryKey adkey = Registry.CurrentUser.OpenSubKey("Software\\Belnelia\\Aspen Utilities\\" + PRODUCTVERSION + "\\DataEditors\\ContractManager");
+            RegistryKey adkey = Registry.CurrentUser.OpenSubKey(ATUTILTYKEY + PRODUCTVERSION + ATCMANAGERKEY);
             if (adkey == null)
             {
-                adkey = Registry.LocalMachine.OpenSubKey("Software\\Belnelia\\Aspen Utilities\\" + PRODUCTVERSION + "\\DataEditors\\ContractManager");
+                adkey = Registry.LocalMachine.OpenSubKey(ATUTILTYKEY + PRODUCTVERSION + ATCMANAGERKEY);
                 if (adkey != null)
                     this.m_sLogFileLocation = (string)adkey.GetValue("LogFile");
             }
@@ -2072,7 +2070,7 @@ namespace BelneLia.AUContractManagement
                 // An empty LogFile value under CurrentUser falls back to the LocalMachine value.
                 if (m_sLogFileLocation == null || m_sLogFileLocation.Length == 0)
                 {
-                    adkey = Registry.LocalMachine.OpenSubKey("Software\\Belnelia\\Aspen Utilities\\" + PRODUCTVERSION + "\\DataEditors\\ContractManager");
+                    adkey = Registry.LocalMachine.OpenSubKey(ATUTILTYKEY + PRODUCTVERSION + ATCMANAGERKEY);
                     if (adkey != null)
                         this.m_sLogFileLocation = (string)adkey.GetValue("LogFile");
                 }

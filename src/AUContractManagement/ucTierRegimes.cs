@@ -358,8 +358,8 @@ namespace BelneLia.AUContractManagement
 				// Nodes[0] of the tier node lists this tier's regimes; the node text must equal
 				// the regime ID, because Remove and Cancel find nodes by text.
 				TreeNode tn =this.myTierNode.Nodes[0].Nodes.Add(theForm.SelectedRegime);
-				tn.ImageIndex = 8;
-				tn.SelectedImageIndex = 9;
+				tn.ImageIndex = Form1.TVIMG_REGIME_NRM;
+				tn.SelectedImageIndex = Form1.TVIMG_REGIME_SEL;
 				// The price row is added before the link row, which references it; price and
 				// precedence start at 0.
 				TariffData.tblTierPricesRow newRow = m_TariffData.tblTierPrices.AddtblTierPricesRow(m_TierID+"."+theForm.SelectedRegime,m_TariffData.Tiers.FindByTierID(m_TierID),0,0,theForm.SelectedRegime+" for tier - "+m_TierID);
@@ -402,8 +402,8 @@ namespace BelneLia.AUContractManagement
 			{
 				// restore the corresponding entry in the tree
 				TreeNode tn =this.myTierNode.Nodes[0].Nodes.Add(row.ID.Substring(row.ID.IndexOf(".")+1));
-				tn.ImageIndex = 8;
-				tn.SelectedImageIndex = 9;
+				tn.ImageIndex = Form1.TVIMG_REGIME_NRM;
+				tn.SelectedImageIndex = Form1.TVIMG_REGIME_SEL;
 			}
 			// redisplay
 			initialiseDisplay();
@@ -478,8 +478,8 @@ namespace BelneLia.AUContractManagement
 			}
 			// add a node to the tree
 			TreeNode tn =this.myTierNode.TreeView.Nodes[1].Nodes[1].Nodes.Add(newName);
-			tn.ImageIndex = 8;
-			tn.SelectedImageIndex = 9;
+			tn.ImageIndex = Form1.TVIMG_REGIME_NRM;
+			tn.SelectedImageIndex = Form1.TVIMG_REGIME_SEL;
 			// add a row to the regimes table
 			TariffData.tblRegimesRow newRegime = m_TariffData.tblRegimes.AddtblRegimesRow(newName,"(any)",0,0,"(any)","(any)","(any)",0,0,"(any)" ,"(any)","");
 			// A TreeNode can have only one parent, so this tier gets a clone of the node, and the
