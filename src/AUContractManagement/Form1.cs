@@ -1996,7 +1996,7 @@ namespace BelneLia.AUContractManagement
             this.ucForecastView1.TierSelected += new BelneLia.ucForecastView.TierSelectedForLimitEventHandler(ucForecastView1_TierSelected);
             this.ucForecastView1.ForecastValidate += new BelneLia.ucForecastView.ForecastValidateEventhandler(ucForecastView1_ForecastValidate);
             this.ucForecastView1.SaveRequired += new BelneLia.ucForecastView.SaveRequiredEventHandler(ucForecastView1_SaveRequired);
-            this.ucForecastView1.UnitChanged += new BelneLia.ucForecastView.UnitChangedEventHandler(ucOptimiserContractsView1_UnitChanged);
+            this.ucForecastView1.UnitChanged += new BelneLia.ucForecastView.UnitChangedEventHandler(ucForecastView1_UnitChanged);
         }
 
 
@@ -2394,7 +2394,7 @@ namespace BelneLia.AUContractManagement
 
         }
         // unitChanged event handler
-        private void ucOptimiserContractsView1_UnitChanged(object sender, BelneLia.ucForecastView.UnitChangedEventArgs e)
+        private void ucForecastView1_UnitChanged(object sender, BelneLia.ucForecastView.UnitChangedEventArgs e)
         {
             // Values are converted to base units before the display unit changes and back
             // afterwards. This re-expresses the stored numbers in the new unit instead of
