@@ -1382,7 +1382,7 @@ namespace BelneLia.AUContractManagement
                 }
                 else
                 {
-                    if ((string)node.Text == sString)
+                    if (node.Text == sString)
                         return node;
                 }
 			}
@@ -1403,7 +1403,7 @@ namespace BelneLia.AUContractManagement
                 }
                 else
                 {
-                    if ((string)node.Text == sString)
+                    if (node.Text == sString)
                         return node;
                 }
             }
@@ -1437,7 +1437,7 @@ namespace BelneLia.AUContractManagement
                 this.fd = this.oFCFuncs.Connect(m_oTariffConnection, ofd1.FileName);
                 this.dataGrid1.SetDataBinding(this.fd, "");
                 this.InitialiseForecastTree(this.oRGFuncs, this.oFCFuncs);
-                // Freshly loaded data counts as saved, so Dispose will not ask about changes.
+                // Freshly loaded data counts as saved, so closing will not ask about changes.
                 this.mnuSave.Enabled = false;
             }
         }
@@ -1764,7 +1764,7 @@ namespace BelneLia.AUContractManagement
             // the table as a deleted row.
             fd.Forecast.Rows.Remove(forecastRow);
             this.treeView1.SelectedNode.Remove();
-            // Turning on Save also makes Dispose ask about unsaved changes when the form closes.
+            // Turning on Save also makes closing ask about unsaved changes.
             mnuSave.Enabled = true;
 
 		}
@@ -1847,8 +1847,7 @@ namespace BelneLia.AUContractManagement
             {
                 throw new ATCMException("Missing registry key - unable to connect to " + DataValue + ".", ATCMException.ATEseverity.CRITICAL);
             }
-            string ResultSqlstring = "Provider=" + ProviderString + "Data Source=" + DataString;
-            return ResultSqlstring;
+            return "Provider=" + ProviderString + "Data Source=" + DataString;
         }
         /* Return a connection string from registry data. If sDBPath is given and registry key for data source is missing
          * then return a connection string that uses sDBPath as source. If registry data is missing throw an exception.
@@ -1894,8 +1893,7 @@ namespace BelneLia.AUContractManagement
             {
                 throw new ATCMException("Missing registry key - unable to connect to " + DataValue + ".", ATCMException.ATEseverity.CRITICAL);
             }
-            string ResultSqlstring = "Provider=" + ProviderString + "Data Source=" + DataString;
-            return ResultSqlstring;
+            return "Provider=" + ProviderString + "Data Source=" + DataString;
         }
         /// <summary>
         /// initialiseGUI builds all the tabs and the tree so that
@@ -2275,7 +2273,7 @@ namespace BelneLia.AUContractManagement
                     {
                         forecastNode.ImageIndex = TVIMG_FORECAST_NRM;
                         forecastNode.SelectedImageIndex = TVIMG_FORECAST_SEL;
-                        forecastIDs.Remove((string)forecastNode.Tag);
+                        forecastIDs.Remove(forecastNode.Tag);
                         msg = "Forecast " + e.ID + " deselected for update from optmiser";
                     }
                     WriteToLog(msg, ATCMException.ATEseverity.INFORMATION);

@@ -470,11 +470,11 @@ namespace BelneLia.AUContractManagement
 			int suffix = 2;
 			if(m_TariffData.tblRegimes.FindByRegimeID(newName)!=null)
 			{
-				while(m_TariffData.tblRegimes.FindByRegimeID(newName+" ("+(suffix).ToString()+")")!= null)
+				while(m_TariffData.tblRegimes.FindByRegimeID(newName+" ("+suffix.ToString()+")")!= null)
 				{
 					suffix++;
 				}
-				newName = newName+" ("+(suffix).ToString()+")";
+				newName = newName+" ("+suffix.ToString()+")";
 			}
 			// add a node to the tree
 			TreeNode tn =this.myTierNode.TreeView.Nodes[1].Nodes[1].Nodes.Add(newName);

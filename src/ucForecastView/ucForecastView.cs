@@ -663,7 +663,6 @@ namespace BelneLia.ucForecastView
 			if (!m_bReadingData) {
 				// Reads start and end from the changed row, e.Row. A cell still holding DBNull
 				// fails the cast, and the row is left unmarked until both times exist.
-				int column = dgPeriodValues.CurrentCell.ColumnNumber;
 				// the end time must be after the start time
 
 				DateTime dtStart=System.DateTime.Now;
@@ -1759,18 +1758,18 @@ namespace BelneLia.ucForecastView
 			int longest = 0;
 			int width = 0;
 			Graphics g = dgPeriodValues.CreateGraphics();
-			int spaceWidth = Convert.ToInt32(Math.Ceiling((double)g.MeasureString(" ", dgPeriodValues.Font).Width));
+			int spaceWidth = Convert.ToInt32(Math.Ceiling(g.MeasureString(" ", dgPeriodValues.Font).Width));
 			string text = "";
 			string header;
 			foreach (DataRow row in m_ForecastTable.Rows) {
 				text = row[ColumnName].ToString();
-				width = Convert.ToInt32(Math.Ceiling((double)g.MeasureString(text, dgPeriodValues.Font).Width));
+				width = Convert.ToInt32(Math.Ceiling(g.MeasureString(text, dgPeriodValues.Font).Width));
 				if (width > longest) {
 					longest = width;
 				}
 			}
 			header = m_dgts.GridColumnStyles[ColumnName].HeaderText;
-			width = Convert.ToInt32(Math.Ceiling((double)g.MeasureString(header, dgPeriodValues.Font).Width));
+			width = Convert.ToInt32(Math.Ceiling(g.MeasureString(header, dgPeriodValues.Font).Width));
 			if (width > longest) {
 				longest = width;
 			}

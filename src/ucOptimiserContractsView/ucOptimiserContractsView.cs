@@ -182,16 +182,12 @@ namespace BelneLia.ucOptimiserContractsView
 			t.Columns.Add(column);
 
 			// Add rows to table
-			System.DateTime DBTime;
-
 			DataRow[] PeriodRows = m_ForecastFunctions.OptimiserPeriods();
 			foreach (DataRow r in PeriodRows)
 			{
 				object[] dr = new object[3];
 				dr[0] = r["PeriodNo"];
-				DBTime = (System.DateTime)r["StartTime"];
 				dr[1] = (System.DateTime)r["StartTime"];
-				DBTime = (System.DateTime)r["EndTime"];
 				dr[2] = (System.DateTime)r["EndTime"];
 				t.Rows.Add(dr);
 			}
