@@ -1390,12 +1390,10 @@ namespace BelneLia.ucForecastView
 			foreach (DataRow value in values) {
 				DataRow period = m_ForecastData.Period.Rows.Find(value["PeriodID"]);
 				DataRow newRow = oDt.NewRow();
-				// "Periodnumber" and "Endtime" differ in case from the column names; DataRow
-				// lookup by name falls back to a case-insensitive match.
-				newRow["PeriodNumber"] = (int)period["Periodnumber"];
+				newRow["PeriodNumber"] = (int)period["PeriodNumber"];
 				newRow["PeriodID"] = (string)period["ID"];
 				newRow["StartTime"] = (DateTime)period["StartTime"];
-				newRow["EndTime"] = (DateTime)period["Endtime"];
+				newRow["EndTime"] = (DateTime)period["EndTime"];
 				newRow["Forecast"] = (double)value["Value"];
 				oDt.Rows.Add(newRow);
 			}

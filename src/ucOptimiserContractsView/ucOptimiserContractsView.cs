@@ -726,7 +726,7 @@ namespace BelneLia.ucOptimiserContractsView
 			DataRow[] PeriodRows = m_DataTable.Select("", "StartTime");
 			m_iStartPeriod = cmbStartPeriod.SelectedIndex+1;
 			if (m_iStartPeriod > 0)
-				m_StartTime = (System.DateTime)PeriodRows[m_iStartPeriod-1]["StartTIme"];
+				m_StartTime = (System.DateTime)PeriodRows[m_iStartPeriod-1]["StartTime"];
 			if (m_bReadingData)
 				return;
 			// If the start moves past the end, the end follows it, which raises the end combo's
