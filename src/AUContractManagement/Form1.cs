@@ -956,7 +956,7 @@ namespace BelneLia.AUContractManagement
             // The node label for each contract is the string from GetAvailableContracts. That
             // label is later used as the UtilityRef when looking up the tariff contract and when
             // selecting in the tree.
-            System.Collections.ArrayList o_c = oFCFuncs.GetAvailableContracts(false);
+            System.Collections.ArrayList availableContracts = oFCFuncs.GetAvailableContracts(false);
             if (ParentNode == null)
                 contractsNode = treeView1.Nodes.Add(C_OPTIMISERCONTRACTS_BRANCH);
             else
@@ -967,7 +967,7 @@ namespace BelneLia.AUContractManagement
             contractsNode.Tag = TVTAG_CONTRACT_BRANCH;
             
             //loop through and add the required contracts to the list
-            foreach (string s in o_c)
+            foreach (string s in availableContracts)
             {
                 contractNode = contractsNode.Nodes.Add(s);
                 contractNode.ImageIndex = TVIMG_CONTRACT_NRM;
@@ -1150,9 +1150,9 @@ namespace BelneLia.AUContractManagement
                         // The "Tiers" node sits directly under its contract node, so the parent's
                         // text is the UtilityRef.
                         string utilityRef = e.Node.Parent.Text.ToString();
-                        BelneLia.AUCMManager.Regimes.TariffData.tblContractsRow myTierRow = this.oRGFuncs.Regimes.tblContracts.FindByUtilityRef(utilityRef);
+                        BelneLia.AUCMManager.Regimes.TariffData.tblContractsRow myContractRow = this.oRGFuncs.Regimes.tblContracts.FindByUtilityRef(utilityRef);
                         ucContractsView1.ContractEditable = false;
-                        ucContractsView1.DisplayContract = myTierRow;
+                        ucContractsView1.DisplayContract = myContractRow;
                         ucContractsView1.OriginalContract = this.oOriginal_Tariff_Data.tblContracts.FindByUtilityRef(utilityRef);
                         ucContractsView1.InitialiseDisplay();
                         ucContractsView1.BringToFront();

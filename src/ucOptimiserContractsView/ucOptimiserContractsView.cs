@@ -232,14 +232,14 @@ namespace BelneLia.ucOptimiserContractsView
 		{
 			clbOptimserContracts.BeginUpdate();
 			clbOptimserContracts.Items.Clear();
-			ArrayList ForecastList = m_ForecastFunctions.InterfaceDB.ContractIDs;
+			ArrayList SelectedContracts = m_ForecastFunctions.InterfaceDB.ContractIDs;
 			ArrayList ContractList = m_ForecastFunctions.GetAvailableContracts(true);
 			foreach (object s in ContractList)
 			{
 				ArrayList OptimiserContracts = m_ForecastFunctions.InterfaceDB.OptimiserContractIDs();
 				if (OptimiserContracts.Contains(s))
 				{
-					if (ForecastList.Contains(s.ToString()))
+					if (SelectedContracts.Contains(s.ToString()))
 					{
 						clbOptimserContracts.Items.Add(s, CheckState.Checked);
 					}
