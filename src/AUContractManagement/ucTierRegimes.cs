@@ -289,8 +289,9 @@ namespace BelneLia.AUContractManagement
 		// Days outside 1 to 31 are replaced by 1, and a day past the month's end by its last day.
 		if((day<1)||( day>31))
 			day = 1;
-		day = Math.Min(day, DateTime.DaysInMonth(2005, getMonthNumber(month)));
-		DateTime date = new DateTime(2005,getMonthNumber(month),day,hours,minutes,seconds);
+		int monthNumber = getMonthNumber(month);
+		day = Math.Min(day, DateTime.DaysInMonth(2005, monthNumber));
+		DateTime date = new DateTime(2005,monthNumber,day,hours,minutes,seconds);
 		return date.ToString();
 		}
 		/// <summary>
